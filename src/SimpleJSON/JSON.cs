@@ -1,0 +1,15 @@
+namespace SimpleJSON
+{
+    public static class JSON
+    {
+        /// <summary>
+        /// Static entry point that passes the whole string unchanged to JSONNode.Parse.
+        /// </summary>
+        public static JSONNode Parse(string aJSON)
+        {
+            return JSONNode.Parse(aJSON);
+        }
+
+    }
+
+}
