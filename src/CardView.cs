@@ -136,7 +136,7 @@ public class CardView : MonoBehaviour
     {
         // Restores whichever container matches the handler's current view; in the card view every
         // EditorContainer repaints so previews show the saved values.
-        if (editorHandler.GetEditorView() == EditorHandler.EditorView.Chapter)
+        if (editorHandler.GetEditorView() == EditorHandler.EditorView.ChapterView)
         {
             editorHandler.chapterContainer.gameObject.SetActive(true);
             editorHandler.cardContainer.gameObject.SetActive(false);

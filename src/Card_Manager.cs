@@ -68,7 +68,7 @@ public class Card_Manager : MonoBehaviour
 
         GameObject cardContainer = uiResolutionHandler.GetReference("CardContainer").GetGameObject();
 
-        if (GameManager.Instance.state == GameState.PLAY)
+        if (GameManager.Instance.state == GameManager.State.Play)
         {            
             // Exactly two visual cards are used and swapped in turn; the container must hold at
             // least two or this indexing throws.

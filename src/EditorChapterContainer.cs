@@ -20,7 +20,7 @@ public class EditorChapterContainer : EditorContainer
 		{
 			// New chapters get a "START" start card and an "END" key card, and become the current
 			// chapter right away.
-			Chapter chapter = new Chapter(string.Empty, editor.CreateCardInstance(CardType.Start, "START"), editor.CreateCardInstance(CardType.Key, "END"), new Deck());
+			Chapter chapter = new Chapter(string.Empty, editor.CreateCardInstance(CardType.Start, "START", string.Empty, string.Empty, string.Empty), editor.CreateCardInstance(CardType.Key, "END", string.Empty, string.Empty, string.Empty), new Deck());
 			editorHandler.GetStory().chapters.Add(chapter);
 			editorHandler.GetStory().SetCurrentChapter(chapter);
 			EditorChapter editorChapter = editor.CreateChapter(chapter);

@@ -29,6 +29,6 @@ public class PlayModeManager : MonoBehaviour
 
     public void ShowAlert()
     {
-        new Alert(AlertType.Warning).SetMessage("Quit?").AddButton("Yes", () => SceneManager.LoadScene("StartScreen")).AddButton("Cancel").Show();
+        new Alert(AlertType.Warning).SetMessage("Quit?").AddButton("Yes", () => SceneManager.LoadScene("StartScreen")).AddButton("Cancel", null).Show();
     }
 }
