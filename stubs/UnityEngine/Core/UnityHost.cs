@@ -239,9 +239,9 @@ namespace UnityEngine
             {
                 m.Invoke(b, arg == null ? null : new[] { arg });
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                Report(e.InnerException ?? e);
+                Report(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
             }
         }
 
