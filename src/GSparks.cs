@@ -285,6 +285,7 @@ public class GSparks : MonoBehaviour
                 Debug.Log("Player deleted!");
                 new Alert(AlertType.Warning).SetMessage("Player successfully deleted!").AddButton("Ok", ()=> {
                     GS.Reset();
+                    SetAuthState(AuthState.LoggedOut);
                     SceneManager.LoadScene("LogInScreen");
                     GSparks.Instance.gsUI.logInStuff.gameObject.SetActive(true);
                 }).Show();
