@@ -239,7 +239,7 @@ public class JSONConverter
     /// outside the folder. For example, folder "/data" and title "a" give "/data/a.txt", while
     /// title "../a" resolves to "/a.txt" and is rejected.
     /// </summary>
-    private static string StoryFilePath(string folder, string title)
+    public static string StoryFilePath(string folder, string title)
     {
         var path = folder + "/" + title + ".txt";
         // The trailing separator is added so that a sibling folder such as "/data2" does not pass

@@ -67,13 +67,8 @@ public class UploadManager : MonoBehaviour
                 if (copyLocally)
                 {
                     string title = JSON.Parse(json)["title"];
-                    // The title comes from the cloud and becomes a file name in the story folder.
-                    if (title == string.Empty || title.StartsWith(".") || title.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
-                    {
-                        new Alert(AlertType.Warning).SetMessage("This game's name can't be saved as a file.").AddButton("Okay", null).Show();
-                        return;
-                    }
-                    File.WriteAllText(Application.persistentDataPath.Replace("cgd4e.app/Data", "/Documents/") + "/" + title + ".txt", json);
+                    // The title comes from the cloud; as when saving, one that leaves the story folder is refused.
+                    File.WriteAllText(JSONConverter.StoryFilePath(Application.persistentDataPath.Replace("cgd4e.app/Data", "/Documents/"), title), json);
                     StorySelection storySelection = toEditor ? EditorHandler.Instance.storySelection : GSparks.Instance.playMode.storySelection;
                     storySelection.AddSaveGame(title);
                 }
