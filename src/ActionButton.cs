@@ -34,5 +34,13 @@ public class ActionButton : MonoBehaviour
     }
 
     public void BackToMenu(bool useAlert = true) {
+        if (useAlert)
+        {
+            new Alert(AlertType.Warning).SetMessage("Quit?").AddButton("Yes", () => BackToMenu(false)).AddButton("Cancel", null).Show();
+        }
+        else
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene("StartScreen");
+        }
     }
 }

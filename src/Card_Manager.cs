@@ -303,9 +303,9 @@ public class Card_Manager : MonoBehaviour
                     rm.SetFlag(currentCard.leftResolution.flagChange[i]);
                 }
 
-                for (int i = 0; i < currentCard.leftResolution.resourceChange.Count; i++)
+                foreach (Resource change in currentCard.leftResolution.resourceChange)
                 {
-                    rm.AlterResource(currentCard.leftResolution.resourceChange.ToArray()[i]);
+                    rm.AlterResource(change);
                 }
             }
             else
@@ -320,9 +320,9 @@ public class Card_Manager : MonoBehaviour
                     rm.SetFlag(currentCard.rightResolution.flagChange[i]);
                 }
 
-                for (int i = 0; i < currentCard.rightResolution.resourceChange.Count; i++)
+                foreach (Resource change in currentCard.rightResolution.resourceChange)
                 {
-                    rm.AlterResource(currentCard.rightResolution.resourceChange[i]);
+                    rm.AlterResource(change);
                 }
             }
 
@@ -508,8 +508,7 @@ public class Card_Manager : MonoBehaviour
     }
 
     /// <summary>
-    /// Reset undoes the preview by applying the inverse operation to the stored value, e.g. Plus 3
-    /// on value 10 previews 13; reset then shows 10 - 3 = 7.
+    /// Reset shows the stored value again, e.g. Plus 3 on value 10 previews 13; reset then shows 10.
     /// </summary>
     public void PreviewResourcesView(bool left, bool reset)
     {
@@ -536,7 +535,7 @@ public class Card_Manager : MonoBehaviour
                 case OperatorType.Divide:
                     if (reset)
                     {
-                        rct[publicResourceIndex].SetValue(publicResourceToChange.value * resourceToChange.Value);
+                        rct[publicResourceIndex].SetValue(publicResourceToChange.value);
                     }
                     else
                     {
@@ -546,7 +545,7 @@ public class Card_Manager : MonoBehaviour
                 case OperatorType.Multiply:
                     if (reset)
                     {
-                        rct[publicResourceIndex].SetValue(publicResourceToChange.value / resourceToChange.Value);
+                        rct[publicResourceIndex].SetValue(publicResourceToChange.value);
                     }
                     else
                     {
@@ -556,7 +555,7 @@ public class Card_Manager : MonoBehaviour
                 case OperatorType.Minus:
                     if (reset)
                     {
-                        rct[publicResourceIndex].SetValue(publicResourceToChange.value + resourceToChange.Value); ;
+                        rct[publicResourceIndex].SetValue(publicResourceToChange.value);
                     }
                     else
                     {
@@ -566,7 +565,7 @@ public class Card_Manager : MonoBehaviour
                 case OperatorType.Plus:
                     if (reset)
                     {
-                        rct[publicResourceIndex].SetValue(publicResourceToChange.value - resourceToChange.Value);
+                        rct[publicResourceIndex].SetValue(publicResourceToChange.value);
                     }
                     else
                     {

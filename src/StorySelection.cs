@@ -179,9 +179,14 @@ public class StorySelection : MonoBehaviour {
                 break;
         }
 
-        // Persists the new order before the buttons are rebuilt from the index.
+        // Persists the new order, then clears the list and rebuilds it: cloud stories, then the index.
         UpdateSaveGames(new SaveGames());
-        LoadSaveGames();
+        GetPlayerStories();
+    }
+
+    // The inspector's onClick cannot pass an enum, so the sort buttons pass its int value.
+    public void SortSaveGames(int sortBy) {
+        SortSaveGames((SaveSort)sortBy);
     }
 
     public void GoToMenu() {

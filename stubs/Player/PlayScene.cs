@@ -59,7 +59,7 @@ public static class PlayScene
 
     static void SortButton(Transform parent, StorySelection ss, SaveSort by, string label)
     {
-        B.Button(parent, "Sort" + by, label, () => ss.SortSaveGames(by));
+        B.Button(parent, "Sort" + by, label, () => ss.SortSaveGames((int)by));
     }
 
     static void Reference(UIResolutionHandler ui, string name, GameObject go)
