@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A Resource used as a condition: Value is the target, or the lower bound for MINIMUM and BRACKET.
+/// A Resource used as a condition: Value is the target, or the lower bound for MINIMUM; BRACKET holds
+/// between MinValue and MaxValue.
 /// </summary>
 [System.Serializable]
 public class Requirement : Resource
@@ -36,7 +37,7 @@ public class Requirement : Resource
             case RequirementType.MAXIMUM:
                 return r.Value <= Value;
             case RequirementType.BRACKET:
-                return r.Value >= Value && r.Value <= bracketTopValue;
+                return r.Value >= MinValue && r.Value <= MaxValue;
             default:
                 return false;
         }
@@ -53,7 +54,7 @@ public class Requirement : Resource
             case RequirementType.MAXIMUM:
                 return value <= Value;
             case RequirementType.BRACKET:
-                return value >= Value && value <= bracketTopValue;
+                return value >= MinValue && value <= MaxValue;
             default:
                 return false;
         }

@@ -112,6 +112,16 @@ public class PartsTests : GameTest
     }
 
     [Fact]
+    public void BracketRequirementHoldsBetweenTheBoundsTheCardViewAndTheFileStore()
+    {
+        var bracket = Need(Requirement.RequirementType.BRACKET, 2, 5);
+        Assert.True(bracket.Fulfilled(3));
+        Assert.True(bracket.Fulfilled(new Resource("Gold", 5)));
+        Assert.False(bracket.Fulfilled(6));
+        Assert.False(bracket.Fulfilled(new Resource("Gold", 1)));
+    }
+
+    [Fact]
     public void StoryFileWrittenByToJsonReadsBackAsTheSameStory()
     {
         GSparks.Instance.DisplayName = "alice";
