@@ -306,6 +306,7 @@ public class EditorHandler : MonoBehaviour
             }
 
             settings.anim.SetBool("isIn", false);
+            settings.settingsPanel.GetComponent<SettingsPanel>().Close();
         }
         else
         {
@@ -371,6 +372,7 @@ public class EditorHandler : MonoBehaviour
         settings.SetCredits(story.credits);
         settings.SetCategory(story.category);
         settings.SetEditable(story.editable);
+        settings.SetFontSize(story.fontSize);
 
         for (int i = 0; i < story.globalFlags.Count; i++)
         {
@@ -469,6 +471,7 @@ public class EditorHandler : MonoBehaviour
         settings.SetCredits(story.credits);
         settings.SetCategory(story.category);
         settings.SetEditable(story.editable);
+        settings.SetFontSize(story.fontSize);
 
         for (int i = 0; i < story.globalFlags.Count; i++)
         {

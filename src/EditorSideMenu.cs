@@ -45,6 +45,7 @@ public class EditorSideMenu : MonoBehaviour
             // name to an index.
             tabContents.Add(contScript);
             butScript.content = contScript;
+            butScript.Build(() => ToggleContent(contScript));
             
             // The content prefab needs an Animator, and every tab starts with isIn set to true.
             contScript.anim = contScript.gameObject.GetComponent<Animator>();

@@ -37,6 +37,7 @@ public class JSONConverter
         story.editable = (bool) jsonNode["editable"];
         story.basicMode = (bool) jsonNode["basicMode"];
         story.played = (bool) jsonNode["played"];
+        story.fontSize = jsonNode["fontSize"].AsInt;
         var ressources = new List<Resource>();
         var flags = new List<Flag>();
         var resourceNode = jsonNode["resources"];
@@ -313,6 +314,7 @@ public class JSONConverter
         // Appending string.Empty turns a null name into "".
         jsonNode["author"] = GSparks.Instance.DisplayName+ string.Empty;
         jsonNode["played"] = story.played;
+        jsonNode["fontSize"] = story.fontSize;
         // Global resources and flags come from the passed Settings lists, not from the story
         // object.
         for (var i = 0; i < ressources.Count; i++) jsonNode["resources"].Add(WriteGlobalRessources(ressources[i]));

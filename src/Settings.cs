@@ -259,6 +259,20 @@ public class Settings : MonoBehaviour {
 
         #endregion
 
+        #region Styles
+
+        cardStyleDropdownFront = sideMenu.GetField<Dropdown>("Styles", "cardStyleDropdownFront");
+        cardStyleDropdownBack = sideMenu.GetField<Dropdown>("Styles", "cardStyleDropdownBack");
+        cardStylePreviewFront = sideMenu.GetField<Image>("Styles", "cardStylePreviewFront");
+        cardStylePreviewBack = sideMenu.GetField<Image>("Styles", "cardStylePreviewBack");
+        textSizeSlider = sideMenu.GetField<Slider>("Styles", "textSizeSlider");
+
+        textSizeSlider.onValueChanged.AddListener((float size) => SetFontSize((int)size));
+        cardStyleDropdownFront.onValueChanged.AddListener((int index) => SetCardStylePreview(styleManager.styleNames[index], true));
+        cardStyleDropdownBack.onValueChanged.AddListener((int index) => SetCardStylePreview(styleManager.styleNames[index], false));
+
+        #endregion
+
         #region Resources & Flags
 
         addFlagButton = sideMenu.GetField<Button>("Resources & Flags", "addFlagButton");
@@ -682,6 +696,7 @@ public class Settings : MonoBehaviour {
         editorHandler.GetStory().credits = GetCredits();
         editorHandler.GetStory().category = GetCurrentCategory();
         editorHandler.GetStory().editable = GetEditable();
+        editorHandler.GetStory().fontSize = styleManager.fontSize;
 
         editorHandler.settings.projectNameText.text = GetStoryTitle();
 

@@ -15,7 +15,7 @@ public class PlayerConsole
         "  click X              press button X (or flip toggle X)\n" +
         "  type X TEXT          fill field X with TEXT\n" +
         "  toggle X             flip toggle X\n" +
-        "  choose X N           pick option N (0 = first) of dropdown X\n" +
+        "  choose X N           pick option N (0 = first) of dropdown X, or drag slider X to N\n" +
         "  swipe left|right     drag the front card off to that side\n" +
         "  hover X              move the pointer over X\n" +
         "  key K...             hold keys for one frame, e.g. key LeftControl S\n" +
@@ -351,7 +351,7 @@ public class PlayerConsole
     {
         var go = Find(x, g => g.GetComponent<Dropdown>() != null);
         if (go == null)
-            return NotFound(x, "a dropdown");
+            return SlideNow(x, n);
         var d = go.GetComponent<Dropdown>();
         if (!d.interactable)
             return "'" + x + "' is disabled.";
@@ -360,6 +360,20 @@ public class PlayerConsole
         EventSystem.current.SetSelectedGameObject(go);
         d.value = n;
         return PathOf(go.transform) + " shows " + Quote(d.options[d.value].text);
+    }
+
+    // A slider is dragged to the value N.
+    string SlideNow(string x, int n)
+    {
+        var go = Find(x, g => g.GetComponent<Slider>() != null);
+        if (go == null)
+            return NotFound(x, "a dropdown or slider");
+        var s = go.GetComponent<Slider>();
+        if (!s.interactable)
+            return "'" + x + "' is disabled.";
+        EventSystem.current.SetSelectedGameObject(go);
+        s.value = n;
+        return PathOf(go.transform) + " is at " + s.value;
     }
 
     string HoverNow(string x)
