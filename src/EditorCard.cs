@@ -179,6 +179,8 @@ public class EditorCard : EditorObject
 
 	public void Remove()
 	{
+		// Recorded before the removal, while GetObjectData still finds the card's list.
+		editor.RecordUndo(GetObjectData(true));
 		container.Remove(this);
 	}
 

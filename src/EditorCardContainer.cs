@@ -44,6 +44,7 @@ public sealed class EditorCardContainer : EditorContainer
 			editorHandler.allCards.Add(card);
 
 			EditorCard editorObject = editor.CreateCard(card, this);
+			editor.RecordUndo(editorObject.GetObjectData(false));
 			addButton.transform.SetAsLastSibling();
 		});
 	}

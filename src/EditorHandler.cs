@@ -132,6 +132,11 @@ public class EditorHandler : MonoBehaviour
         {
             GSparks.Instance.storyEditor = this;
             searchStoryButton.onClick.AddListener(() => { GSparks.Instance.searchMachine.ShowSearchPanel(true); });
+            // A new player's first visit: the tips sit on the deck view's areas and show with it.
+            if (GSparks.Instance.tutorialFlag)
+            {
+                ShowTutorial();
+            }
         }
         newStoryButton.onClick.AddListener(() => { NewStory(); });
         saveButton.onClick.AddListener(() => { SaveStory(); });
@@ -140,7 +145,6 @@ public class EditorHandler : MonoBehaviour
         // HighlightViewButton restores.
         viewButtonsColor = openCardViewBtn.color;
         HighlightViewButton();
-        InitAutoSaveDropDown();
     }
 
     void Update()
@@ -152,14 +156,11 @@ public class EditorHandler : MonoBehaviour
             autoSave.Save();
         }
 
-        // Holding left Control and pressing S saves once, on the frame S goes down, and then shows
-        // a "Saved" alert.
+        // Holding left Control and pressing S saves once, on the frame S goes down; SaveStory
+        // answers "Saved" or asks for a game name.
         if (Input.GetKey(KeyCode.LeftControl) && Input.GetKeyDown(KeyCode.S))
         {
             SaveStory();
-            new Alert(AlertType.Info)
-                .SetMessage("Saved")
-                .Show();
         }
     }
 
@@ -417,9 +418,11 @@ public class EditorHandler : MonoBehaviour
         GSparks.Instance.GetComponent<TabSelect>().GetSelectables();
         autoSaveEnable = true;
         // Autosave is only switched on after a successful load, with a five minute interval. The
-        // dropdown changes the interval later.
+        // dropdown, set back to five minutes here, changes the interval later.
         autoSave = new SaveManager.AutoSave(5); //default autosave interval is 5 minutes
+        autoSave.OnSave(() => SaveStory());
         autoSave.OnSave(() => new Alert(AlertType.Info).SetMessage("Auto saved!").Show());
+        InitAutoSaveDropDown();
         InitSimpleModeResizer();
 
         // The view is set up from the loaded mode without calling BasicMode, because BasicMode
@@ -511,7 +514,9 @@ public class EditorHandler : MonoBehaviour
         GSparks.Instance.GetComponent<TabSelect>().GetSelectables();
         autoSaveEnable = true;
         autoSave = new SaveManager.AutoSave(5); //default autosave interval is 5 minutes
+        autoSave.OnSave(() => SaveStory());
         autoSave.OnSave(() => new Alert(AlertType.Info).SetMessage("Auto saved!").Show());
+        InitAutoSaveDropDown();
         InitSimpleModeResizer();
 
         if (story.basicMode == true)
@@ -578,8 +583,8 @@ public class EditorHandler : MonoBehaviour
     private void InitAutoSaveDropDown()
     {
         autoSaveDropdown.value = 0;
-        // Dropdown index 0, 1 and 2 map to 5, 10 and 30 minutes. If this fires before a load,
-        // autoSave is null.
+        // Dropdown index 0, 1 and 2 map to 5, 10 and 30 minutes. Bound once a load has made
+        // autoSave.
         autoSaveDropdown.onValueChanged.AddListener(value =>
         {
             switch (value)
@@ -712,5 +717,13 @@ public class EditorHandler : MonoBehaviour
 
     public void ShowTutorial()
     {
+        // Shown once: the flag is cleared as the walkthrough starts.
+        GSparks.Instance.tutorialFlag = false;
+
+        new DynamicTooltip()
+            .AddTip("Key cards", "Key steps hold your story's key cards. The steps are played in order, and from each one a key card is picked.", "Next", keyCardsTuttarget, TipOrientation.DownEdge, null, 10)
+            .AddTip("Random cards", "Between the key steps, random cards are drawn from this deck whenever their conditions are met.", "Next", randomCardsTuttarget, TipOrientation.RightEdge, null, 10)
+            .AddTip("End cards", "An end card ends the game as soon as its conditions are met.", "Got it", endCardsTuttarget, TipOrientation.TopEdge, null, 10)
+            .Show();
     }
 }

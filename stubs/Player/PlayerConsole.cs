@@ -27,6 +27,9 @@ public class PlayerConsole
     StringBuilder logged = new StringBuilder();
     GameObject hovered;
     string lastReply;
+    // Info alerts hide again after two seconds, so each is told once, when it shows.
+    readonly HashSet<AlertUtility> told = new HashSet<AlertUtility>();
+    StringBuilder infos = new StringBuilder();
 
     public string Log { get { return log.ToString(); } }
     public bool Quit { get; private set; }
@@ -53,19 +56,39 @@ public class PlayerConsole
     string Do(Func<string> command)
     {
         logged = new StringBuilder();
+        infos = new StringBuilder();
         string reply;
         try
         {
             reply = command();
-            UnityHost.RunUntilIdle();
+            TellInfos();
+            for (int n = 0; n == 0 || (!UnityHost.Idle && n < 3000); n++)
+            {
+                UnityHost.RunUntilIdle(1);
+                TellInfos();
+            }
         }
         catch (Exception e)
         {
             // Unity would log it and go on; the first lines of the trace say where.
             reply = "Error: " + string.Join("\n", e.ToString().Split('\n').Take(6));
         }
+        reply = Join(reply, infos.ToString().TrimEnd());
         lastReply = reply;
         return Join(reply, logged.ToString());
+    }
+
+    void Frame()
+    {
+        UnityHost.Frame();
+        TellInfos();
+    }
+
+    void TellInfos()
+    {
+        foreach (var a in UnityEngine.Object.FindObjectsOfType<AlertUtility>())
+            if (a.infoText != null && a.infoText.enabled && told.Add(a))
+                infos.AppendLine("Info: " + Quote(a.infoText.text));
     }
 
     static string Join(string a, string b)
@@ -394,14 +417,14 @@ public class PlayerConsole
             keys.Add(k);
         }
         UnityHost.HoldKeys(keys.ToArray());
-        UnityHost.Frame();
+        Frame();
         return "";
     }
 
     string WaitNow(float seconds)
     {
         for (int i = 0, n = (int)Math.Round(seconds * 60); i < n; i++)
-            UnityHost.Frame();
+            Frame();
         return "";
     }
 
@@ -428,7 +451,7 @@ public class PlayerConsole
                 Send<IDragHandler>(go, h => h.OnDrag(data));
             else if (follow != null)
                 follow.Drag();
-            UnityHost.Frame();
+            Frame();
         }
         Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
         Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
