@@ -253,6 +253,13 @@ public class PlayerConsole
     static GameObject Find(string x, Func<GameObject, bool> accept)
     {
         var all = Visible().ToList();
+        // An open alert stands in front of the screen, so its own buttons are found before those behind it.
+        var alert = all.Where(go => go.GetComponentInParent<AlertUtility>() != null).ToList();
+        return FindIn(alert, x, accept) ?? FindIn(all, x, accept);
+    }
+
+    static GameObject FindIn(List<GameObject> all, string x, Func<GameObject, bool> accept)
+    {
         foreach (var exact in new[] { true, false })
         {
             var cmp = exact ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
