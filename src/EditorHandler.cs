@@ -517,7 +517,11 @@ public class EditorHandler : MonoBehaviour
         GSparks.Instance.GetComponent<TabSelect>().GetSelectables();
         autoSaveEnable = true;
         autoSave = new SaveManager.AutoSave(5); //default autosave interval is 5 minutes
-        autoSave.OnSave(() => SaveStory());
+        // A cloud story opened without a local copy stays in the cloud: autosave writes no file.
+        if (!isCloudStory)
+        {
+            autoSave.OnSave(() => SaveStory());
+        }
         autoSave.OnSave(() => new Alert(AlertType.Info).SetMessage("Auto saved!").Show());
         InitAutoSaveDropDown();
         InitSimpleModeResizer();
