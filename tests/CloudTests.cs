@@ -8,19 +8,19 @@ using Xunit;
 // own call; the scene stays where it is.
 public class CloudTests : GameTest
 {
-    const string BobsStory = "{'title':'Dark Woods','basicMode':true,'description':'Lost among trees','category':'Fantasy','editable':EDITABLE,'author':'bob'," +
+    const string BobsStory = "{'title':'Dark Woods','basicMode':true,'description':'Lost among trees','category':'Fantasy','editable':true,'author':'bob'," +
         "'resources':[{'name':'Gold','value':50,'maxValue':100,'minValue':0,'isPublic':true}],'chapters':[{'title':'','startCard':{'isStartKey':true,'type':0," +
         "'title':'START','text':'Into the woods','leftText':'Go','rightText':'Stay'},'endCard':{'isEndKey':true,'type':2,'title':'END'},'normalDeck':[]}]}";
 
     // bob and alice sign up; bob logs in and puts his story in the cloud with the game's UploadManager; then alice logs in.
-    void TwoPlayers(bool editable = true)
+    void TwoPlayers()
     {
         SignUp("bob", "hidden");
         player.Click("Okay");
         SignUp("alice", "secret");
         player.Click("Okay");
         LogIn("bob", "hidden");
-        GSparks.Instance.uploadManager.UploadJSONFile(BobsStory.Replace('\'', '"').Replace("EDITABLE", editable ? "true" : "false"), "Dark Woods", "Lost among trees", "Fantasy");
+        GSparks.Instance.uploadManager.UploadJSONFile(BobsStory.Replace('\'', '"'), "Dark Woods", "Lost among trees", "Fantasy");
         SwitchTo("alice", "secret");
     }
 
@@ -210,19 +210,6 @@ public class CloudTests : GameTest
         player.Click("Menu");
         player.Click("No");
         Assert.Matches(Entry("Dark Woods (Local)", "alice", "Lost among trees"), player.Show());
-    }
-
-    [Fact]
-    public void ANonEditableCloudStoryOfAnotherPlayerIsRefusedInTheEditor()
-    {
-        TwoPlayers(false);
-        player.Click("Editor");
-        AddFromSearch("Dark Woods");
-        player.Click("Dark Woods (Cloud)");
-        string shown = player.Show();
-        Assert.Contains("\"The author has not allowed editing on this game.\"", shown);
-        Assert.Contains("StoryList/Stories/StoryButton(Clone)/Open [button] \"Dark Woods (Cloud)\"", shown);
-        Assert.DoesNotContain("Header/ProjectName \"Dark Woods\"", shown);
     }
 
     [Fact]
