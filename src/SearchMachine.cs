@@ -53,12 +53,6 @@ public class SearchMachine : MonoBehaviour
         request.Send((response) =>
         {
             JSONNode stories = JSON.Parse(response.ScriptData.JSON)["stories"];
-            if (response.HasErrors || stories.Count == 0)
-            {
-                new Alert(AlertType.Info).SetMessage("No stories found.").Show();
-                return;
-            }
-
             for (int i = 0; i < stories.Count; i++)
             {
                 string id = stories[i]["id"];
@@ -79,7 +73,6 @@ public class SearchMachine : MonoBehaviour
         {
             GSparks.Instance.AddCloudStory(id, title);
         }
-        new Alert(AlertType.Info).SetMessage(title + " added to your games.").Show();
         if (GSparks.Instance.storyEditor)
         {
             GSparks.Instance.storyEditor.storySelection.GetPlayerStories();

@@ -31,7 +31,7 @@ public class UploadManager : MonoBehaviour
             {
                 if (response.HasErrors)
                 {
-                    new Alert(AlertType.Warning).SetMessage("Upload failed!").AddButton("Okay", null).Show();
+                    Debug.LogError(response.Errors.JSON);
                     return;
                 }
 
@@ -41,7 +41,6 @@ public class UploadManager : MonoBehaviour
                 {
                     GSparks.Instance.AddCloudStory(id, title);
                 }
-                new Alert(AlertType.Info).SetMessage("Uploaded").Show();
             });
     }
 
@@ -60,7 +59,7 @@ public class UploadManager : MonoBehaviour
                 string json = data["story"];
                 if (response.HasErrors || string.IsNullOrEmpty(json))
                 {
-                    new Alert(AlertType.Warning).SetMessage("Story not found!").AddButton("Okay", null).Show();
+                    Debug.LogError("Story not found: " + id);
                     return;
                 }
 
