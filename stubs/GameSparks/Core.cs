@@ -144,29 +144,17 @@ namespace GameSparks.Core
 
     public interface IGameSparksWebSocket
     {
-        string Url { get; }
         Action<string> MessageReceived { get; }
-        Action Closed { get; }
-        Action Opened { get; }
-        Action<string> Error { get; }
     }
 
-    // Keeps its address and callbacks; no connection is ever opened.
+    // Keeps the message callback; no connection is ever opened.
     public class GameSparksWebSocket : IGameSparksWebSocket
     {
-        public string Url { get; private set; }
         public Action<string> MessageReceived { get; private set; }
-        public Action Closed { get; private set; }
-        public Action Opened { get; private set; }
-        public Action<string> Error { get; private set; }
 
         public void Initialize(string url, Action<string> messageReceived, Action closed, Action opened, Action<string> error)
         {
-            Url = url;
             MessageReceived = messageReceived;
-            Closed = closed;
-            Opened = opened;
-            Error = error;
         }
     }
 }

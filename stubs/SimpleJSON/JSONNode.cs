@@ -26,12 +26,9 @@ namespace SimpleJSON
 
         public virtual int Count { get { return 0; } }
         public virtual string Value { get { return string.Empty; } }
-        public virtual IEnumerable<string> Keys { get { yield break; } }
-        public virtual IEnumerable<JSONNode> Children { get { yield break; } }
 
         public virtual void Add(string key, JSONNode value) { }
         public virtual void Add(JSONNode value) { }
-        public virtual JSONNode Remove(string key) { return null; }
 
         public virtual double AsDouble
         {
@@ -53,9 +50,6 @@ namespace SimpleJSON
                 return bool.TryParse(Value, out b) && b;
             }
         }
-
-        public JSONArray AsArray { get { return this as JSONArray; } }
-        public JSONObject AsObject { get { return this as JSONObject; } }
 
         internal abstract void Write(StringBuilder sb);
 
@@ -309,30 +303,10 @@ namespace SimpleJSON
         }
 
         public override int Count { get { return keys.Count; } }
-        public override IEnumerable<string> Keys { get { return keys; } }
-
-        public override IEnumerable<JSONNode> Children
-        {
-            get
-            {
-                foreach (string k in keys)
-                    yield return items[k];
-            }
-        }
 
         public override void Add(string key, JSONNode value)
         {
             this[key] = value;
-        }
-
-        public override JSONNode Remove(string key)
-        {
-            JSONNode n;
-            if (!items.TryGetValue(key, out n))
-                return null;
-            items.Remove(key);
-            keys.Remove(key);
-            return n;
         }
 
         internal override void Write(StringBuilder sb)
@@ -367,7 +341,6 @@ namespace SimpleJSON
         }
 
         public override int Count { get { return list.Count; } }
-        public override IEnumerable<JSONNode> Children { get { return list; } }
 
         public override void Add(JSONNode value)
         {

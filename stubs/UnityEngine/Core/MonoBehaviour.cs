@@ -34,19 +34,6 @@ namespace UnityEngine
                 if (co.owner == this && co.routine == routine)
                     co.done = true;
         }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.owner == this)
-                routine.done = true;
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (var co in UnityHost.coroutines)
-                if (co.owner == this)
-                    co.done = true;
-        }
     }
 
     public class YieldInstruction { }
@@ -163,7 +150,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
     }
 
     // A real HTTP GET on a background thread.
@@ -171,7 +157,7 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(4) };
         internal readonly Task task;
-        string result = "", failure;
+        string failure;
 
         public WWW(string url)
         {
@@ -180,7 +166,6 @@ namespace UnityEngine
                 try
                 {
                     using var response = await client.GetAsync(url);
-                    result = await response.Content.ReadAsStringAsync();
                     if (!response.IsSuccessStatusCode)
                         failure = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
@@ -197,7 +182,6 @@ namespace UnityEngine
 
         public bool isDone => task.IsCompleted;
         public string error => isDone ? failure : null;
-        public string text => isDone ? result : "";
         public override bool keepWaiting => !isDone;
     }
 }

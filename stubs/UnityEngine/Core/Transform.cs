@@ -79,7 +79,6 @@ namespace UnityEngine
             get => parent is null ? localPos : parent.position + localPos;
             set => localPos = parent is null ? value : value - parent.position;
         }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Quaternion rotation
         {
             get => parent is null ? localRot : parent.rotation * localRot;

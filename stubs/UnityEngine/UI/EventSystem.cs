@@ -22,11 +22,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public Vector2 position;
-        public Vector2 delta;
-        public InputButton button;
-        public GameObject pointerEnter;
         public GameObject pointerPress;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }

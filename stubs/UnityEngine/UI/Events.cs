@@ -10,13 +10,11 @@ namespace UnityEngine.Events
     {
         protected readonly List<System.Delegate> calls = new List<System.Delegate>();
         public void RemoveAllListeners() { calls.Clear(); }
-        public int GetListenerCount() => calls.Count;
     }
 
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
         // A listener added or removed while invoking takes effect from the next Invoke.
         public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
     }
@@ -24,7 +22,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in calls.ToArray()) a(arg0); }
     }
 }
