@@ -27,7 +27,7 @@ namespace UnityEngine.SceneManagement
             var op = new AsyncOperation();
             if (index < 0 || index >= UnityHost.scenes.Count)
             {
-                Debug.LogError("Scene '" + what + "' couldn't be loaded because it has not been added to the build settings");
+                Debug.LogError("No scene " + what + " in the build settings.");
                 return op;
             }
             UnityHost.pendingScene = index;
@@ -94,11 +94,11 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt
+        None, Backspace, Tab, Return, Escape, Space,
+        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete, UpArrow, DownArrow, RightArrow, LeftArrow,
+        RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt
     }
 
     // Prints to standard output and raises UnityHost.Logged.

@@ -63,8 +63,8 @@ namespace UnityEngine
                 return tr;
             }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (r.m_Type0 != null && GetComponent(r.m_Type0) is null)
-                    AddComponent(r.m_Type0);
+                if (r.type != null && GetComponent(r.type) is null)
+                    AddComponent(r.type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);

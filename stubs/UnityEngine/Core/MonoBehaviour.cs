@@ -19,7 +19,7 @@ namespace UnityEngine
                 throw new NullReferenceException("routine is null");
             if (!gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError("StartCoroutine on the inactive object " + name + ".");
                 return null;
             }
             var co = new Coroutine { owner = this, routine = routine };

@@ -53,7 +53,7 @@ namespace UnityEngine
         static Object Clone(Object original, Transform parent, bool world, Vector3 position, Quaternion rotation)
         {
             if (!Alive(original))
-                throw new ArgumentException("The Object you want to instantiate is null.");
+                throw new ArgumentException("Instantiate of a null or destroyed object.");
             GameObject prefab = original as GameObject ?? (original as Component)?.gameObject;
             if (prefab?.builder == null)
                 throw new ArgumentException("Only prefabs made with UnityHost.Prefab can be instantiated: " + original.name);
@@ -112,7 +112,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public Type type;
+        public RequireComponent(Type requiredComponent) { type = requiredComponent; }
     }
 }

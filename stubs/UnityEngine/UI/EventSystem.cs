@@ -75,8 +75,7 @@ namespace UnityEngine.EventSystems
 
     public enum EventTriggerType
     {
-        PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5,
-        Select = 9, Deselect = 10, BeginDrag = 13, EndDrag = 14
+        PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Select, Deselect, BeginDrag, EndDrag
     }
 
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler,
