@@ -591,7 +591,8 @@ public class EditorHandler : MonoBehaviour
     {
         autoSaveDropdown.value = 0;
         // Dropdown index 0, 1 and 2 map to 5, 10 and 30 minutes. Bound once a load has made
-        // autoSave.
+        // autoSave, and again on each load, so the earlier binding is removed first.
+        autoSaveDropdown.onValueChanged.RemoveAllListeners();
         autoSaveDropdown.onValueChanged.AddListener(value =>
         {
             switch (value)
