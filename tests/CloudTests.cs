@@ -70,15 +70,6 @@ public class CloudTests : GameTest
         return player.Show();
     }
 
-    // In the editor's story list: finds the story by its title and adds it to my cloud list.
-    void AddFromSearch(string title)
-    {
-        player.Click("Search");
-        Search(title, "");
-        player.Click("Results/SearchResult(Clone)");
-        player.Click("SearchPanel/Close");
-    }
-
     // The stories the cloud holds for a GET_STORY attribute, asked as the logged-in player.
     static JSONNode InCloud(string key, string value)
     {

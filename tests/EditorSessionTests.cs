@@ -155,15 +155,6 @@ public class EditorSessionTests : GameTest
             .SetEventAttribute("category", "Adventure").SetEventAttribute("story", story).Send(null);
     }
 
-    void AddFromSearch(string title)
-    {
-        player.Click("Search");
-        player.Type("TitleField", title);
-        player.Click("SearchPanel/Search");
-        player.Click(title + " (bob, Adventure)");
-        player.Click("SearchPanel/Close");
-    }
-
     [Fact]
     public void ANonEditableStoryOpensOnlyForItsAuthor()
     {

@@ -38,6 +38,16 @@ public abstract class GameTest : IDisposable
         LogIn(name, password);
     }
 
+    // In the editor's story list: finds a cloud story by its title and adds it to my cloud list.
+    protected void AddFromSearch(string title)
+    {
+        player.Click("Search");
+        player.Type("TitleField", title);
+        player.Click("SearchPanel/Search");
+        player.Click("Results/SearchResult(Clone)");
+        player.Click("SearchPanel/Close");
+    }
+
     public virtual void Dispose()
     {
         try { Directory.Delete(dataPath, true); } catch (IOException) { }
