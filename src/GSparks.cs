@@ -354,6 +354,8 @@ public class GSparks : MonoBehaviour
             else
             {
                 SetAuthState(AuthState.ChangeUserInfosSuccessfull);
+                DisplayName = newPlayerName;
+                UserName = newPlayerName;
                 gsUI.accountInfosPanel.gameObject.SetActive(false);
                 SetInfoText("Username/Password changed successfully to: "+newPlayerName);
                 Debug.Log("SEND NEW DATA");
@@ -365,8 +367,6 @@ public class GSparks : MonoBehaviour
             }
             GSData sd = response.ScriptData;
         });
-        DisplayName = newPlayerName;
-        UserName = newPlayerName;
     }
 
     public void SendSecurityMail()
@@ -466,7 +466,7 @@ public class GSparks : MonoBehaviour
         }
         if (titleSring.Length < 2)
         {
-            newList = string.Empty;
+            titleSring = string.Empty;
         }
         UpdateCloudStories(newList, titleSring);
     }

@@ -71,7 +71,7 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void ChangeDetailsRefusesATakenNameThenTheNewOnesLogIn()
+    public void ChangeDetailsRefusesATakenNameOrAWrongPasswordThenTheNewOnesLogIn()
     {
         SignUpAs("bob", "pw");
         player.Click("Sign up");
@@ -89,6 +89,12 @@ public class AccountTests : GameTest
         player.Type("OldPassword", "secret");
         player.Click("Change");
         Assert.Contains(Shown("User Name is taken!"), player.Show());
+        // A refused change keeps the name, which the story lists compare with each story's author.
+        player.Type("NewName", "zed");
+        player.Type("OldPassword", "wrong");
+        player.Click("Change");
+        Assert.Equal("alice", GSparks.Instance.DisplayName);
+        player.Type("OldPassword", "secret");
         player.Type("NewName", "carol");
         player.Click("Change");
         string shown = player.Show();

@@ -207,33 +207,37 @@ public class CloudTests : GameTest
     public void DeletingMyCloudStoryRemovesItFromTheCloudAnotherOnlyFromMyList()
     {
         TwoPlayers();
-        NewStory();
-        WriteStory("My Tale");
-        UploadAndLeave();
+        player.Click("Editor");
         AddFromSearch("Dark Woods");
-        // The cloud lists stories in the order they were uploaded: bob's comes first.
+        // Her own story has the title of bob's, which she added first, so his is listed first.
+        player.Click("New");
+        player.Click("Settings");
+        WriteStory("Dark Woods");
+        UploadAndLeave();
         player.Click("DeleteStory");
         Assert.Contains("that you didn't create. Do you want to continue?\"", player.Show());
         player.Click("Cancel");
-        Assert.Contains("\"Dark Woods (Cloud)\"", player.Show());
+        Assert.Matches(Entry("Dark Woods (Cloud)", "bob", "Lost among trees"), player.Show());
         player.Click("DeleteStory");
         player.Click("Delete");
-        Assert.DoesNotContain("Dark Woods", player.Show());
-        Assert.Equal(1, InCloud("fileName", "Dark Woods").Count);
+        Assert.Equal(2, InCloud("fileName", "Dark Woods").Count);
+        player.Click("BackToMenu");
+        player.Click("Editor");
+        string shown = player.Show();
+        Assert.DoesNotContain("\"bob\"", shown);
+        Assert.Matches(Entry("Dark Woods (Cloud)", "alice", "A short tale"), shown);
 
         player.Click("DeleteStory");
         Assert.Contains("\"This will delete your game in the cloud. The game won't be available for other players anymore. Do you want to continue?\"", player.Show());
         player.Click("Delete");
-        player.Click("Menu");
-        player.Click("No");
-        string shown = player.Show();
-        Assert.DoesNotContain("(Cloud)", shown);
-        Assert.Contains("\"My Tale (Local)\"", shown);
+        player.Click("BackToMenu");
+        player.Click("Editor");
+        Assert.DoesNotContain("(Cloud)", player.Show());
 
         SwitchTo("bob", "hidden");
         player.Click("Search");
         shown = Search("", "");
         Assert.Contains("SearchResult(Clone) [button] \"Dark Woods (bob, Fantasy)\"", shown);
-        Assert.DoesNotContain("SearchResult(Clone) [button] \"My Tale", shown);
+        Assert.DoesNotContain("SearchResult(Clone) [button] \"Dark Woods (alice", shown);
     }
 }
