@@ -512,6 +512,13 @@ public class Card_Manager : MonoBehaviour
     /// </summary>
     public void PreviewResourcesView(bool left, bool reset)
     {
+        // A resolution card's swipe changes nothing, and a card without choices applies its left
+        // side either way, as OnCardDropped does.
+        if (resolution)
+        {
+            return;
+        }
+        left = left || !currentCard.enableChoices;
         int count = left ? currentCard.leftResolution.resourceChange.Count : currentCard.rightResolution.resourceChange.Count;
         
         ResourceCounter[] rct = resourceViewContainer.GetComponentsInChildren<ResourceCounter>();

@@ -120,6 +120,7 @@ public class FollowFinger : MonoBehaviour
             {
                 leftImage.color = colorLeft;
                 rightImage.color = colorRight;
+                ResetPreview();
             }
         }
 
@@ -128,6 +129,7 @@ public class FollowFinger : MonoBehaviour
             Debug.Log("ALALALALALLONG");
             leftImage.color = colorLeft;
             rightImage.color = colorRight;
+            ResetPreview();
         }
 
         /* Rotate */
@@ -136,6 +138,9 @@ public class FollowFinger : MonoBehaviour
 
     void HighlightChoice(bool left)
     {
+        // The counters show what the chosen side would give; the other side's are shown as stored.
+        cm.PreviewResourcesView(!left, true);
+        cm.PreviewResourcesView(left, false);
         if (left)
         {
 
@@ -145,6 +150,12 @@ public class FollowFinger : MonoBehaviour
         {
             rightImage.color = new Color(0.8f, 0.8f, 0.8f);
         }
+    }
+
+    void ResetPreview()
+    {
+        cm.PreviewResourcesView(true, true);
+        cm.PreviewResourcesView(false, true);
     }
 
     // Rotate

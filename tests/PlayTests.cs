@@ -219,16 +219,20 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void PreviewShowsEffectsAndResetShowsStoredValues()
+    public void HoldingTheCardPreviewsTheChosenSidesEffects()
     {
         string res = string.Join(",", "ABCD".Select(n => "{'name':'" + n + "','value':10,'minValue':0,'maxValue':100,'isPublic':true}"));
         string effects = string.Join(",", Change("A", 3, OperatorType.Plus), Change("B", 3, OperatorType.Minus), Change("C", 2, OperatorType.Multiply), Change("D", 2, OperatorType.Divide));
-        Story("Quest", Chapter("One", "", Start("Start", ",'LeftResourceChange':[" + effects + "]"), End("End")), "'resources':[" + res + "],");
+        Story("Quest", Chapter("One", "", Start("Start", ",'LeftResourceChange':[" + effects + "],'RightResourceChange':[" + Change("A", 5, OperatorType.Minus) + "]"), End("End")), "'resources':[" + res + "],");
         Play("Quest");
-        var cm = GameManager.Instance.cardManager;
-        cm.PreviewResourcesView(true, false);
+        player.Drag(true);
         Assert.Equal("A=13,B=7,C=20,D=5", Counters());
-        cm.PreviewResourcesView(true, true);
-        Assert.Equal("A=10,B=10,C=10,D=10", Counters());
+        player.Drag(false);
+        Assert.Equal("A=5,B=10,C=10,D=10", Counters());
+        player.Swipe(false);
+        Assert.Equal("A=5,B=10,C=10,D=10", Counters());
+        // The resolution card shown next changes nothing, so holding it previews nothing.
+        player.Drag(true);
+        Assert.Equal("A=5,B=10,C=10,D=10", Counters());
     }
 }

@@ -17,6 +17,7 @@ public class PlayerConsole
         "  toggle X             flip toggle X\n" +
         "  choose X N           pick option N (0 = first) of dropdown X, or drag slider X to N\n" +
         "  swipe left|right     drag the front card off to that side\n" +
+        "  drag left|right      drag the front card toward that side and hold it there\n" +
         "  hover X              move the pointer over X\n" +
         "  key K...             hold keys for one frame, e.g. key LeftControl S\n" +
         "  wait SECONDS         let that much game time pass\n" +
@@ -104,7 +105,8 @@ public class PlayerConsole
     public string Type(string x, string text) { return Do(() => TypeNow(x, text)); }
     public string Toggle(string x) { return Do(() => ToggleNow(x)); }
     public string Choose(string x, int n) { return Do(() => ChooseNow(x, n)); }
-    public string Swipe(bool left) { return Do(() => SwipeNow(left)); }
+    public string Swipe(bool left) { return Do(() => SwipeNow(left, true)); }
+    public string Drag(bool left) { return Do(() => SwipeNow(left, false)); }
     public string Hover(string x) { return Do(() => HoverNow(x)); }
     public string Key(params string[] keys) { return Do(() => KeyNow(keys)); }
     public string Wait(float seconds) { return Do(() => WaitNow(seconds)); }
@@ -136,6 +138,10 @@ public class PlayerConsole
                 if (rest != "left" && rest != "right")
                     return "Usage: swipe left|right";
                 return Swipe(rest == "left");
+            case "drag":
+                if (rest != "left" && rest != "right")
+                    return "Usage: drag left|right";
+                return Drag(rest == "left");
             case "hover":
                 return args.Count == 0 ? "Usage: hover X" : Hover(rest);
             case "key":
@@ -449,7 +455,8 @@ public class PlayerConsole
         return "";
     }
 
-    string SwipeNow(bool left)
+    // Without release the card is held past the highlight distance, short of a swipe's.
+    string SwipeNow(bool left, bool release)
     {
         var cm = GameManager.Instance != null ? GameManager.Instance.cardManager : null;
         var card = cm != null ? cm.activeCardObject : null;
@@ -464,7 +471,7 @@ public class PlayerConsole
         data.pointerPress = go;
         Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
         Send<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
-        for (int i = 0; i <= 8; i++)
+        for (int i = 0; i <= (release ? 8 : 3); i++)
         {
             UnityHost.MousePosition = start + new Vector3((left ? -60f : 60f) * i, 0, 0);
             data = Pointer();
@@ -474,6 +481,8 @@ public class PlayerConsole
                 follow.Drag();
             Frame();
         }
+        if (!release)
+            return "";
         Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
         Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
         if (!handled && follow != null)
