@@ -36,6 +36,8 @@ public class EditorTests : GameTest
     {
         NewStory();
         var shown = player.Show();
+        // New stands on the story list, which it closes, so it builds the views once per visit.
+        Assert.DoesNotContain("[button] \"New\"", shown);
         Assert.Contains("MenuBar/Mode [button] \"Random\"", shown);
         Assert.Contains("[button] \"START\"", shown);
         Assert.Contains("[button] \"END\"", shown);
@@ -183,7 +185,7 @@ public class EditorTests : GameTest
         SetUp();
         Do("click AddCard", "click RandomCards/Card(Clone)/Edit", "type CardTitle Well", "type LeftTitle Drink",
             "click AddLeftEffect", "type Value 4", "click AddRightEffect", "choose RightEffects/Resolution(Clone)/Source 1",
-            "click AddCondition", "type Value 2", "click SaveCard", "click CloneCard");
+            "click Icons/Coin", "click AddCondition", "choose MATCH 3", "type Min 5", "type Max 60", "click SaveCard", "click CloneCard");
         var shown = player.Show();
         Assert.Equal(2, shown.Split('\n').Count(l => l.EndsWith("RandomCards/Card(Clone)/Edit [button] \"Well\"")));
         Assert.Equal(2, Chapter.normalDeck.cards.Count);
@@ -195,7 +197,8 @@ public class EditorTests : GameTest
         Assert.Equal(("Gold", 4f), (b.leftResolution.resourceChange[0].name, b.leftResolution.resourceChange[0].Value));
         Assert.NotSame(a.rightResolution.flagChange[0], b.rightResolution.flagChange[0]);
         Assert.Equal("Key", b.rightResolution.flagChange[0].name);
-        Assert.Equal(2f, Assert.Single(b.resourceRequirements).Value);
+        var bounds = Assert.Single(b.resourceRequirements);
+        Assert.Equal((Requirement.RequirementType.BRACKET, 5f, 60f, "Coin"), (bounds.type, bounds.MinValue, bounds.MaxValue, b.piktogram));
         b.leftResolution.resourceChange[0].Value = 9;
         Assert.Equal(4f, a.leftResolution.resourceChange[0].Value);
 

@@ -30,9 +30,8 @@ public static class EditorScene
         settings.chapterNameText = B.Label(header, "ChapterName");
         settings.currentCardNameText = B.Label(header, "CardName");
 
-        // Menu: New, Save and Search get their listeners from EditorHandler.Start.
+        // Menu: Save and Search get their listeners from EditorHandler.Start.
         var menu = B.Obj("MenuBar", r).transform;
-        h.newStoryButton = Tip(B.Button(menu, "New", "New"), "Start a new story.", "A new story has one chapter with a START and an END card and starts in random mode.");
         h.saveButton = Tip(B.Button(menu, "Save", "Save"), "Save the story (Ctrl+S).", "");
         h.searchStoryButton = Tip(B.Button(menu, "Search", "Search"), "Search the stories in the cloud.", "");
         h.basicModeButton = Tip(B.Button(menu, "Mode", "Random", h.SetBasicMode), "Switch between random and story mode.",
@@ -84,10 +83,12 @@ public static class EditorScene
         BuildCardView(r, h);
         BuildSettings(r, h, settings);
 
-        // Story list: local and cloud stories; New closes it.
+        // Story list: local and cloud stories, and New (its listener comes from EditorHandler.Start),
+        // which closes it; like a load, New is reached once per visit of the editor.
         var list = B.Obj("StoryList", r);
         var s = list.AddComponent<StorySelection>();
         B.Label(list.transform, "StoryListTitle", "Your stories");
+        h.newStoryButton = Tip(B.Button(list.transform, "New", "New"), "Start a new story.", "A new story has one chapter with a START and an END card and starts in random mode.");
         s.buttonContainer = B.Obj("Stories", list.transform).transform;
         s.buttonPrefab = EditorPrefabs.StoryButton;
         s.infoText = B.Label(list.transform, "NoStories", "No saved stories yet.").gameObject;
