@@ -76,7 +76,7 @@ public class CGD4EEditor : MonoBehaviour
         newCard.rightResolution.title = oldCard.rightResolution.title;
         newCard.leftResolution.title = oldCard.leftResolution.title;
         newCard.enableChoices = oldCard.enableChoices;
-
+        newCard.piktogram = oldCard.piktogram;
 
         List<Card> list = GetListOfCard(oldCard);
         list.Add(newCard);
@@ -118,10 +118,15 @@ public class CGD4EEditor : MonoBehaviour
         for (int i = 0; i < oldCard.resourceRequirements.Count; i++)
         {
             Requirement r = oldCard.resourceRequirements[i];
-            // Requirements are copied with the last argument set to 0 instead of a value from the
-            // source.
-            newCard.resourceRequirements.Add(new Requirement(r.type,r.name,r.Value, 0f
-                                                  ));
+            Requirement copy = new Requirement(r.type,r.name,r.Value, 0f
+                                                  );
+            // A BRACKET requirement's bounds are its MinValue and MaxValue.
+            if (r.type == Requirement.RequirementType.BRACKET)
+            {
+                copy.MinValue = r.MinValue;
+                copy.MaxValue = r.MaxValue;
+            }
+            newCard.resourceRequirements.Add(copy);
 
         }
         for (int i = 0; i < oldCard.requiredFlags.Count; i++)
@@ -160,6 +165,8 @@ public class CGD4EEditor : MonoBehaviour
         newCard.rightResolution.flagChange = card.rightResolution.flagChange;
         newCard.leftResolution.flagChange = card.leftResolution.flagChange;
         newCard.SetChoice(card.enableChoices);
+        newCard.enableChoices = card.enableChoices;
+        newCard.piktogram = card.piktogram;
         GSparks.Instance.GetComponent<TabSelect>().GetSelectables();
         return newCard;
     }

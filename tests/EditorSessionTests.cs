@@ -196,12 +196,17 @@ public class EditorSessionTests : GameTest
     {
         NewStory();
         AddMarketCard();
+        player.Click("Market");
+        player.Toggle("Choices");
+        player.Click("Icons/Sword");
+        player.Click("Save card");
         player.Click("RandomCards/Card(Clone)/RemoveCard");
         player.Click("Delete");
         Assert.Equal(0, DeckSize());
         player.Click("Undo");
         Assert.Equal(1, DeckSize());
-        Assert.Equal("Market", EditorHandler.Instance.GetStory().GetCurrentChapter().normalDeck.cards[0].title);
+        var card = EditorHandler.Instance.GetStory().GetCurrentChapter().normalDeck.cards[0];
+        Assert.Equal(("Market", true, "Sword"), (card.title, card.enableChoices, card.piktogram));
         Assert.Contains("RandomCards/Card(Clone)/Edit [button] \"Market\"", player.Show());
         player.Click("Redo");
         Assert.Equal(0, DeckSize());
