@@ -23,6 +23,8 @@ public class FollowFinger : MonoBehaviour
 
     public Color colorLeft;
     public Color colorRight;
+    // Whether the counters show a side's effects, so the stored values are put back once, not every frame.
+    bool previewing;
 
     private void Awake()
     {
@@ -141,6 +143,7 @@ public class FollowFinger : MonoBehaviour
         // The counters show what the chosen side would give; the other side's are shown as stored.
         cm.PreviewResourcesView(!left, true);
         cm.PreviewResourcesView(left, false);
+        previewing = true;
         if (left)
         {
 
@@ -154,6 +157,11 @@ public class FollowFinger : MonoBehaviour
 
     void ResetPreview()
     {
+        if (!previewing)
+        {
+            return;
+        }
+        previewing = false;
         cm.PreviewResourcesView(true, true);
         cm.PreviewResourcesView(false, true);
     }
