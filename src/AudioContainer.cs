@@ -9,7 +9,7 @@ public class AudioContainer {
 
 
 	public AudioContainer() {
-		this.id = new System.Guid();
+		this.id = System.Guid.NewGuid();
 	}
 
 	/// <summary>

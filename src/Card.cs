@@ -88,8 +88,7 @@ public class Card
     {
         type = cType;
         title = cTitle;
-        // globalID is incremented but never assigned to uID, so uID stays 0 unless set elsewhere.
-        globalID++;
+        uID = globalID++;
         Text = cText;
         LeftText = cLText;
         RightText = cRText;

@@ -51,10 +51,9 @@ public class Chapter
 
     public void InsertKeyCard(int step, Card card)
     {
-        // The card is inserted at index step within that step's list, which throws when step
-        // exceeds the list length.
+        // The card is inserted at the front of that step's list.
         if (!keySteps[step].Contains(card))
-            keySteps[step].Insert(step, card);
+            keySteps[step].Insert(0, card);
     }
 
     public int GetNextStep(Card playedCard)

@@ -100,7 +100,7 @@ public class GameManager : MonoBehaviour
     {
         if (Instance != null)
         {
-            Destroy(this);
+            Destroy(gameObject);
         }
         else
         {
@@ -174,7 +174,7 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            debugMode.SetStoryToReload(Application.persistentDataPath + "/" + data + ".txt");
+            debugMode.SetStoryToReload(Application.persistentDataPath.Replace("cgd4e.app/Data", "/Documents/") + "/" + data + ".txt");
         }
         debugMode.SetDebugResourcesText(cardManager.story.globalResources);
         cardManager.InitCardManager(false);

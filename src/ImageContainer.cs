@@ -8,6 +8,7 @@ public class ImageContainer {
     [SerializeField]
     public string id;
     public Texture image;
+    static System.Random random = new System.Random ();
 
 	/// <summary>
 	/// The id starts as the texture name. While another texture already holds that id, a random
@@ -19,7 +20,7 @@ public class ImageContainer {
 			ImageManager im = ImageManager.Instance;
 			id = newImage.name;
 			while (im.images.Any (i => i.id == id && i.image != newImage))
-				id = newImage.name + RandomID (long.MinValue, long.MaxValue, new System.Random ());
+				id = newImage.name + RandomID (long.MinValue, long.MaxValue, random);
 		}
         image = newImage;
     }

@@ -37,7 +37,7 @@ public class ImageManager : MonoBehaviour {
     /// Returns the first texture whose id matches exactly, or null when none does.
     /// </summary>
     public Texture FindImage(string imageID) {
-		IEnumerable<ImageContainer> imgEnum = images.Where (ic => ic.id.ToString () == imageID);
+		IEnumerable<ImageContainer> imgEnum = images.Where (ic => ic.id == imageID);
 		ImageContainer found = null;
 		if (imgEnum.Count () > 0)
 			found = imgEnum.ToArray()[0];

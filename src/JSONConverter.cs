@@ -326,11 +326,15 @@ public class JSONConverter
 
         for (var i = 0; i < story.endCards.Count; i++) jsonNode["endCards"].Add(WriteCard(story.endCards[i]));
 
+        for (var i = 0; i < story.seriesSteps.Count; i++)
+        for (var j = 0; j < story.seriesSteps[i].Count; j++)
+            jsonNode["seriesCards"][i]["cards"].Add(WriteCard(story.seriesSteps[i][j]));
+
         var json = jsonNode.ToString();
 
-        // The story is saved to persistentDataPath under its title plus ".txt". A title that
-        // leaves the folder throws before anything is written.
-        File.WriteAllText(StoryFilePath(Application.persistentDataPath, story.title), json);
+        // The story is saved to the story folder, where the story list reads it, under its title
+        // plus ".txt". A title that leaves the folder throws before anything is written.
+        File.WriteAllText(StoryFilePath(Application.persistentDataPath.Replace("cgd4e.app/Data", "/Documents/"), story.title), json);
         Debug.Log(json);
         return json;
     }
@@ -379,9 +383,10 @@ public class JSONConverter
         // keySteps[0] must not be empty.
         jsonNode.Add("startCard", WriteCard(c.keySteps[0][0]));
         // The end card is the first card flagged isEndKey, taken from the first key step that
-        // holds one. Find yields null when no step has such a card.
+        // holds one. When no step has such a card, the first card of the last key step is
+        // written, as play falls back to it.
         var endKeyCards = c.keySteps.Find(key => key.Find(card => card.isEndKey) != null);
-        jsonNode.Add("endCard", WriteCard(endKeyCards.Find(card => card.isEndKey)));
+        jsonNode.Add("endCard", WriteCard(endKeyCards != null ? endKeyCards.Find(card => card.isEndKey) : c.keySteps.Last()[0]));
         var normalCardNodes = new JSONArray();
         for (var i = 0; i < c.normalDeck.cards.Count; i++) normalCardNodes.Add(WriteCard(c.normalDeck.cards[i]));
 
@@ -418,6 +423,8 @@ public class JSONConverter
         jsonNode.Add("rightText", c.rightResolution.title);
         jsonNode["enableChoices"] = c.enableChoices;
         jsonNode["piktogram"] = c.piktogram;
+        if (c.image != null)
+            jsonNode["image"] = c.image.id;
         
 
         var leftFlagChanges = new JSONArray();

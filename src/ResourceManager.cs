@@ -279,7 +279,8 @@ public class ResourceManager : MonoBehaviour
         resources.Remove(res);
         // Only the current chapter's normalDeck is cleaned. End cards and other chapters keep
         // references to the removed resource.
-        RemoveResourceFromCards(res);
+        if (res != null)
+            RemoveResourceFromCards(res);
     }
 
     public void RemoveResource(Resource r)

@@ -22,11 +22,13 @@ public class SaveManager
 	public void ToBinary(object yourClass, string path)
 	{
 		var bf = new BinaryFormatter();
-        // FileMode.Create truncates an existing file. The stream is not closed if Serialize
+        // FileMode.Create truncates an existing file. The stream is closed even if Serialize
         // throws.
-        var file = new FileStream(path, FileMode.Create);
-        bf.Serialize(file, yourClass);
-        file.Close();
+        using (var file = new FileStream(path, FileMode.Create))
+        {
+            bf.Serialize(file, yourClass);
+            file.Close();
+        }
 	}
 
     public T FromBinary<T>(string path)
@@ -36,12 +38,14 @@ public class SaveManager
             var bf = new BinaryFormatter();
             // Restricts which types may be created while reading a save file.
             bf.Binder = new SaveGameBinder();
-            var file = new FileStream(path, FileMode.Open);
-            object file2 = bf.Deserialize(file);
+            using (var file = new FileStream(path, FileMode.Open))
+            {
+                object file2 = bf.Deserialize(file);
 
-            file.Close();
+                file.Close();
 
-            return (T) System.Convert.ChangeType(file2, typeof(T));
+                return (T) System.Convert.ChangeType(file2, typeof(T));
+            }
         }
         // A missing file gives default(T), which is null for class types.
         return default(T);
@@ -49,16 +53,14 @@ public class SaveManager
 
     public SaveGames GetSaveGames(string filePath)
     {
-        // The existence check and the read use different paths; the read path is changed by a
-        // string replacement.
-        if (File.Exists(Application.persistentDataPath + "/saveGames.ss"))
+        if (File.Exists(filePath))
         {
-            return FromBinary<SaveGames>(Application.persistentDataPath.Replace("cgd4e.app/Data", "/Documents/") + "/saveGames.ss");
+            return FromBinary<SaveGames>(filePath);
         }
         else
         {
             SaveGames savegames = new SaveGames();
-            ToBinary(savegames, Application.persistentDataPath + "/saveGames.ss");
+            ToBinary(savegames, filePath);
             return savegames;
         }
     }

@@ -95,10 +95,10 @@ public class StorySelection : MonoBehaviour {
 							.SetMessage("Copy this game?")
 							.AddButton ("Yes", () => {
 								string loadStory = File.ReadAllText(Application.persistentDataPath.Replace("cgd4e.app/Data", "/Documents/") + "/" + loadGame + ".txt");
-								var newNode = JSON.Parse(jsonString);
+								var newNode = JSON.Parse(loadStory);
 								string title = loadGame + "_copy";
 								newNode["title"] = title;
-								File.WriteAllText(Application.persistentDataPath + "/" + title + ".txt", newNode.ToString());
+								File.WriteAllText(Application.persistentDataPath.Replace("cgd4e.app/Data", "/Documents/") + "/" + title + ".txt", newNode.ToString());
 								EditorHandler.Instance.LoadStory(Application.persistentDataPath.Replace("cgd4e.app/Data", "/Documents/") + "/" + loadGame + "_copy.txt");
 							})
 							.AddButton ("No", null)
@@ -221,6 +221,12 @@ public class StorySelection : MonoBehaviour {
             .SetEventKey("FIND_STORIES")
             .Send((response) =>
             {
+				// A failed request carries no script data; the local saves are listed anyway.
+				if (response.HasErrors)
+				{
+					LoadSaveGames ();
+					return;
+				}
 				Debug.Log("response.ScriptData.JSON " + response.ScriptData.JSON);
 				JSONNode node = JSON.Parse(response.ScriptData.JSON);
 				Debug.Log ("node[stories].Count " + node ["stories"].Count);

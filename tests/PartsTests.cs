@@ -55,7 +55,8 @@ public class PartsTests : GameTest
     }
 
     // Two chapters; the first has three key steps (one with a default card), a deck with a requirement of each
-    // type, a required flag, a flag effect and a resource effect of each operator; the story has an end card.
+    // type, a card with an image, a required flag, a flag effect and a resource effect of each operator; the
+    // second has no card marked as its end key; the story has an end card and a series step.
     static Story TwoChapterStory(string title)
     {
         var story = new Story(title, "A short tale", "alice") { credits = "Me", category = "Fantasy", editable = true };
@@ -67,6 +68,8 @@ public class PartsTests : GameTest
             Need(Requirement.RequirementType.MINIMUM, 2), Need(Requirement.RequirementType.MAXIMUM, 9));
         market.enableChoices = true;
         market.piktogram = "Coin";
+        market.image = new ImageContainer(new Texture2D(4, 4) { name = "Stall" }, "Stall");
+        ImageManager.Instance.images.Add(market.image);
         market.leftResolution.resourceChange.Add(new Resource("Gold", 3, OperatorType.Plus));
         market.leftResolution.resourceChange.Add(new Resource("Gold", 1, OperatorType.Minus));
         market.rightResolution.resourceChange.Add(new Resource("Gold", 2, OperatorType.Multiply));
@@ -78,9 +81,11 @@ public class PartsTests : GameTest
         one.normalDeck = new Deck(new[] { market, thief });
         var two = new Chapter("Two", NewCard(CardType.Start, "Road"), NewCard(CardType.End, "Home"));
         two.normalDeck = new Deck(new[] { NewCard(CardType.Normal, "Inn") });
+        two.endKeyCard.isEndKey = false;
         story.AddChapter(one);
         story.AddChapter(two);
         story.endCards.Add(NewCard(CardType.End, "Rich", Need(Requirement.RequirementType.MINIMUM, 20)));
+        story.seriesSteps.Add(new List<Card> { NewCard(CardType.Normal, "Echo") });
         return story;
     }
 
@@ -94,12 +99,13 @@ public class PartsTests : GameTest
                 text.Append("\n step " + string.Join(" ", step.Select(Describe)));
             text.Append("\n deck " + string.Join(" ", c.normalDeck.cards.Select(Describe)));
         }
+        text.Append("\nseries " + string.Join(" / ", s.seriesSteps.Select(step => string.Join(" ", step.Select(Describe)))));
         return text.Append("\nend " + string.Join(" ", s.endCards.Select(Describe))).ToString();
     }
 
     static string Describe(Card c)
     {
-        return string.Join("|", c.type, c.title, c.Text, c.isStartKey, c.isEndKey, c.isDefaultCard, c.enableChoices, c.piktogram,
+        return string.Join("|", c.type, c.title, c.Text, c.isStartKey, c.isEndKey, c.isDefaultCard, c.enableChoices, c.piktogram, c.image == null ? "" : c.image.id,
             Describe(c.leftResolution), Describe(c.rightResolution),
             string.Join(",", c.resourceRequirements.Select(r => r.type + " " + r.name + " " + r.Value + " " + r.MinValue + ".." + r.MaxValue)),
             string.Join(",", c.requiredFlags.Select(f => f.name + " " + f.isPublic)));

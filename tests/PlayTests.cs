@@ -117,6 +117,28 @@ public class PlayTests : GameTest
         Assert.DoesNotContain("StoryList", player.Show());
     }
 
+    // Where the data path holds the app's folder, the game keeps its stories and their list in Documents beside it.
+    [Fact]
+    public void EditorSavesListsAndCopiesInDocumentsWhereTheDataPathHoldsTheAppFolder()
+    {
+        string documents = Path.Combine(dataPath, "Documents");
+        Directory.CreateDirectory(documents);
+        player = PlayerConsole.Start(Path.Combine(dataPath, "cgd4e.app", "Data"));
+        SignUpAndLogIn();
+        player.Click("Editor");
+        player.Click("New");
+        player.Click("Settings");
+        player.Type("StoryTitle", "Quest");
+        player.Click("Close settings");
+        player.Click("Menu");
+        player.Click("Yes");
+        Assert.Equal("Quest (Local)", Listed());
+        player.Click("Copy");
+        player.Click("Yes");
+        Assert.Equal("Quest_copy", EditorHandler.Instance.GetStory().title);
+        Assert.True(File.Exists(Path.Combine(documents, "Quest_copy.txt")));
+    }
+
     [Fact]
     public void PlayingAStoryOfTwoChaptersToItsEnd()
     {

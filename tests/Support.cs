@@ -5,7 +5,7 @@ using System.IO;
 public abstract class GameTest : IDisposable
 {
     protected readonly string dataPath;
-    protected readonly PlayerConsole player;
+    protected PlayerConsole player;
 
     protected GameTest()
     {
