@@ -155,16 +155,18 @@ public class CGD4EEditor : MonoBehaviour
 
     public Card CloneCardInstance(Card card)
     {
-        // Unlike CloneCard, this shares the requirement, flag and resource lists with the source
-        // card, so changing one card's lists changes the other.
+        // Unlike CloneCard, this copies only the requirement, flag and resource lists, not their
+        // entries, so adding to or removing from one card's lists leaves the other's alone.
         Card newCard = new Card(card.type,card.title, card.Text, card.leftResolution.title, card.rightResolution.title, card.resourceRequirements, card.requiredFlags);
         newCard.rightResolution = new Resolution(card.rightResolution.title, card.rightResolution.text, new List<Flag>(), new List<Resource>());
         newCard.leftResolution = new Resolution(card.leftResolution.title, card.leftResolution.text, new List<Flag>(), new List<Resource>());
-        newCard.rightResolution.resourceChange = card.rightResolution.resourceChange;
-        newCard.leftResolution.resourceChange = card.leftResolution.resourceChange;
-        newCard.rightResolution.flagChange = card.rightResolution.flagChange;
-        newCard.leftResolution.flagChange = card.leftResolution.flagChange;
-        newCard.SetChoice(card.enableChoices);
+        newCard.rightResolution.resourceChange = new List<Resource>(card.rightResolution.resourceChange);
+        newCard.leftResolution.resourceChange = new List<Resource>(card.leftResolution.resourceChange);
+        newCard.rightResolution.flagChange = new List<Flag>(card.rightResolution.flagChange);
+        newCard.leftResolution.flagChange = new List<Flag>(card.leftResolution.flagChange);
+        // Both resolutions stay the clone's own: SetChoice(false) would make the right one the
+        // left one, so a side edited later would overwrite the other. enableChoices keeps the choice.
+        newCard.SetChoice(true);
         newCard.enableChoices = card.enableChoices;
         newCard.piktogram = card.piktogram;
         GSparks.Instance.GetComponent<TabSelect>().GetSelectables();
@@ -239,6 +241,11 @@ public class CGD4EEditor : MonoBehaviour
 
 			}
 		}
+		List<Card> seriesStep = editorHandler.GetStory().seriesSteps.Find(s => s.Contains(card));
+		if (seriesStep != null)
+		{
+			return seriesStep;
+		}
 		returnCard = editorHandler.GetStory().endCards.Find((Card c) => { return c.Equals(card); });
 		if (returnCard != null)
 		{
@@ -271,7 +278,11 @@ public class CGD4EEditor : MonoBehaviour
 			if (defaultCard == null)
 			{
 				defaultCard = editorStep.AddStandartCard(type);
-				editorHandler.GetStory().GetCurrentChapter().AddKeyCard(keyStepIndex, defaultCard);
+				// A series step's default card goes into its own list among the story's series steps.
+				if (type == CardType.Series)
+					editorHandler.GetStory().AddSeriesCard(keyStepIndex, defaultCard);
+				else
+					editorHandler.GetStory().GetCurrentChapter().AddKeyCard(keyStepIndex, defaultCard);
 			}
 			else if (type == CardType.Key)
 			{

@@ -8,8 +8,9 @@ public class EditorTabContent : MonoBehaviour {
     /// Gets the underlying property by string type. This property could be undefined
     /// </summary>
     public T FindProperty<T>(string name) {
-        // Only public instance fields are found. Convert.ChangeType needs an IConvertible value.
-        object value = this.GetType().GetField(name).GetValue(this);
+        // Only public instance fields are found; an unknown name gives null for a reference type.
+        // Convert.ChangeType needs an IConvertible value.
+        object value = this.GetType().GetField(name)?.GetValue(this);
         return (T)System.Convert.ChangeType(value, typeof(T));
     }
 

@@ -13,8 +13,8 @@ public class OptionElement : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts as Resource, the enum default, so SetSourceType(Resource) returns early before the
-    /// first dropdown fill.
+    /// Starts as Resource, the enum default; SetSourceType(Resource) still fills the empty dropdown
+    /// of a fresh element.
     /// </summary>
     SourceType type;
 
@@ -76,16 +76,18 @@ public class OptionElement : MonoBehaviour
 
     public void UpdateResources()
     {
-        // Clearing the options resets the list, so the selected name must be set again after
-        // switching type.
+        // Clearing the options resets the list, and the selection goes back to the first name, so
+        // the selected name must be set again after switching type.
         valueName.options.Clear();
         valueName.AddOptions(EditorHandler.Instance.settings.GetResources());
+        valueName.value = 0;
     }
 
     public void UpdateFlags()
     {
         valueName.options.Clear();
         valueName.AddOptions(EditorHandler.Instance.settings.GetFlags());
+        valueName.value = 0;
     }
 
     public string GetName()
@@ -123,9 +125,9 @@ public class OptionElement : MonoBehaviour
 
     public void SetSourceType(SourceType type)
     {
-        // Switching to the current type does nothing, so the list is not rebuilt and the selection
-        // stays.
-        if (GetRequriementType() == type)
+        // Switching to the current type does nothing once the list is filled, so the list is not
+        // rebuilt and the selection stays.
+        if (GetRequriementType() == type && valueName.options.Count > 0)
         {
             return;
         }

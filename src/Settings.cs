@@ -126,9 +126,9 @@ public class Settings : MonoBehaviour {
             // edit the field.
             resource.Value = StartValue();
 
-            // An empty or unparsable field reads as 0 here. Example: max 10, min empty, start -3
-            // compares against min 0 and warns.
-            if ((resource.hasMax || resource.hasMin) && (StartValue() < Min() || StartValue() > Max())) {
+            // Only the limits that are set are compared. Example: max 10, min empty, start -3 is
+            // in range; min 0, max empty, start 5 is too.
+            if ((resource.hasMin && StartValue() < Min()) || (resource.hasMax && StartValue() > Max())) {
                 new Alert(AlertType.Warning).SetMessage("Start value must be between maximum and minimum!").AddButton("Okay", () => { }).AddButton("Auto fix", () => {
                     // Example: min 0 sets the start field to 1.
                     SetStartValue((Min() + 1) + "");
@@ -590,7 +590,7 @@ public class Settings : MonoBehaviour {
         }
 
         // Keeps publicRessources in step with the toggle. Contains guards against a duplicate,
-        // because NewRessource also adds the row.
+        // because NewRessource also adds a public row.
         res.toggle.onValueChanged.AddListener((bool publicValue) => {
             res.resource.isPublic = publicValue;
             if (res.resource.isPublic) {
@@ -612,7 +612,8 @@ public class Settings : MonoBehaviour {
         });
 
         resources.Add(res);
-        publicRessources.Add(res);
+        if (res.resource.isPublic)
+            publicRessources.Add(res);
     }
 
     /// <summary>
@@ -660,7 +661,8 @@ public class Settings : MonoBehaviour {
         });
 
         flags.Add(globalFlag);
-        publicFlags.Add(globalFlag);
+        if (globalFlag.isPublic())
+            publicFlags.Add(globalFlag);
 
     }
 
@@ -678,6 +680,7 @@ public class Settings : MonoBehaviour {
     /// </summary>
     public void RemoveAllFlags () {
         flags.Clear();
+        publicFlags.Clear();
         for (int i = 0; i < flagContainer.childCount; i++) {
             Destroy(flagContainer.GetChild(i).gameObject);
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -51,10 +52,13 @@ public class EditorTests : GameTest
     public void ModeSwitchAsksAndRandomModeKeepsOnlyStartAndEndSteps()
     {
         NewStory();
+        Do("click ShowSettings", "type StoryTitle Tale", "click AddFlag", "toggle FlagRow(Clone)/Public", "click CloseSettings");
         Assert.Contains("\"Switch to story mode?\"", Do("click Mode", "show"));
         Do("click No");
         Assert.True(Story.basicMode);
         Do("click Mode", "click Yes", "click AddStep", "click AddStep");
+        // A switch drops the flags, public ones too.
+        Assert.Empty(EditorHandler.Instance.settings.publicFlags);
         Assert.Contains("Mode [button] \"Story\"", player.Show());
         Assert.Equal(4, Chapter.keySteps.Count);
         Assert.Contains("\"Are you sure to switch to the random mode? Your steps will be deleted.\"", Do("click Mode", "show"));
@@ -100,6 +104,13 @@ public class EditorTests : GameTest
         Assert.DoesNotContain("\"STEP 3\"", shown);
         Assert.Equal(4, Chapter.keySteps.Count);
         Assert.Same(second, Chapter.keySteps[1]);
+
+        // A series step without a default card gets one in its own list, not in a key step.
+        var series = new List<Card>();
+        Story.seriesSteps.Add(series);
+        EditorHandler.Instance.editor.CreateStep(series, EditorHandler.Instance.keyStepContainer, 0, CardType.Series);
+        Assert.True(Assert.Single(series).isDefaultCard);
+        Assert.Equal("START", Assert.Single(Chapter.keySteps[0]).title);
     }
 
     [Fact]
@@ -144,6 +155,12 @@ public class EditorTests : GameTest
         Assert.Contains("CardView/Window/CardTitle [field] \"Merchant\"", shown);
         Assert.Contains("Conditions/Requirement(Clone)/ResourcePart/Between/Min [field] \"10\"", shown);
         Assert.Contains("LeftEffects/Resolution(Clone)/ResourcePart/Action [dropdown] 1 \"Minus\"", shown);
+
+        // A fresh row set to its first source, resources, lists them.
+        var row = ((GameObject)Object.Instantiate(Resources.Load("EditorPrefabs/Resolution"))).GetComponent<ResolutionOptionElement>();
+        row.Initialise();
+        row.SetSourceType(OptionElement.SourceType.Resource);
+        Assert.Equal("Gold", row.GetName());
     }
 
     [Fact]
@@ -177,6 +194,11 @@ public class EditorTests : GameTest
         Do("click EndCards/Card(Clone)/Edit", "click AddCondition", "type Value 3", "click SaveCard");
         Assert.Equal(3f, Assert.Single(Story.endCards[0].resourceRequirements).Value);
         Assert.DoesNotContain("CardView/Window", player.Show());
+
+        // The second of two resources picked, then the source turned to the one flag.
+        Do("click ShowSettings", "click AddResource", "click CloseSettings", "click RandomCards/Card(Clone)/Edit",
+            "click AddCondition", "choose Name 1", "choose Source 1", "click SaveCard");
+        Assert.Equal("Key", Assert.Single(Chapter.normalDeck.cards[0].requiredFlags).name);
     }
 
     [Fact]
@@ -201,6 +223,12 @@ public class EditorTests : GameTest
         Assert.Equal((Requirement.RequirementType.BRACKET, 5f, 60f, "Coin"), (bounds.type, bounds.MinValue, bounds.MaxValue, b.piktogram));
         b.leftResolution.resourceChange[0].Value = 9;
         Assert.Equal(4f, a.leftResolution.resourceChange[0].Value);
+        // The copy kept for Undo has lists of its own, and a one-choice card's two sides stay apart.
+        var copy = EditorHandler.Instance.editor.CloneCardInstance(a);
+        copy.leftResolution.resourceChange.Clear();
+        copy.rightResolution.title = "Leave";
+        Assert.Single(a.leftResolution.resourceChange);
+        Assert.Equal("Drink", copy.leftResolution.title);
 
         Assert.Contains("\"Delete this card?\"", Do("click RemoveCard", "show"));
         Do("click Cancel");
@@ -218,6 +246,14 @@ public class EditorTests : GameTest
         Assert.Contains("\"Delete this card?\"", Do("click \"No Title\"", "click DeleteCard", "show"));
         Do("click Delete");
         Assert.Equal("Default", Assert.Single(Chapter.keySteps[1]).title);
+
+        // A series step's card is cloned into and removed from its step.
+        var bridge = EditorHandler.Instance.editor.CreateCardInstance(CardType.Series, "Bridge", "", "", "");
+        Story.seriesSteps.Add(new List<Card> { bridge });
+        var tile = EditorHandler.Instance.editor.CreateCard(bridge, EditorHandler.Instance.randomCardsContainer);
+        tile.Clone();
+        tile.Remove();
+        Assert.NotSame(bridge, Assert.Single(Story.seriesSteps[0]));
     }
 
     [Fact]
