@@ -135,7 +135,8 @@ public class CardView : MonoBehaviour
     public void Close()
     {
         // Restores whichever container matches the handler's current view; in the card view every
-        // EditorContainer repaints so previews show the saved values.
+        // EditorContainer repaints so previews show the saved values, and the card view opened
+        // over the deck gives way to the deck view.
         if (editorHandler.GetEditorView() == EditorHandler.EditorView.ChapterView)
         {
             editorHandler.chapterContainer.gameObject.SetActive(true);
@@ -146,6 +147,8 @@ public class CardView : MonoBehaviour
             editorHandler.chapterContainer.gameObject.SetActive(false);
             editorHandler.cardContainer.gameObject.SetActive(true);
             editorHandler.GetComponentsInChildren<EditorContainer>().ToList().ForEach(eC => eC.RepaintCards());
+            editorHandler.SetEditorView(EditorHandler.EditorView.DeckView);
+            editorHandler.HighlightViewButton();
         }
         window.gameObject.SetActive(false);
         buttonPanel.gameObject.SetActive(false);
@@ -371,17 +374,34 @@ public class CardView : MonoBehaviour
 
     }
     /// <summary>
-    /// Does not set currentEditorCard, so the delete handler below removes whichever EditorCard was
-    /// last opened through the other overload.
+    /// Sets currentEditorCard to the card's tile among the editor's views, hidden ones included, or
+    /// to null when no tile shows the card; the delete handler below removes that tile.
     /// </summary>
     public void EditCard(Card currentCard)
     {
         editorHandler.GetStory().SetCurrentCard(currentCard);
+        currentEditorCard = editorHandler.GetComponentsInChildren<EditorCard>(true).FirstOrDefault(e => e.GetCardObject() == currentCard);
         settings.SaveSettings();
       
 
+        requirement.addButton.gameObject.SetActive(!currentCard.isStartKey);
 
         Open();
+
+        // Like the other overload, an end card hides its outcomes and choices.
+        thisHappensTextLeft.gameObject.SetActive(!currentCard.isEndKey && currentCard.type != CardType.End);
+        thisHappensTextRight.gameObject.SetActive(!currentCard.isEndKey && currentCard.type != CardType.End);
+        if (currentCard.type == CardType.End)
+        {
+            leftResolution.Hide();
+            rightResolution.Hide();
+        }
+        else
+        {
+            leftResolution.Show();
+            rightResolution.Show();
+        }
+        choicesToggle.gameObject.SetActive(currentCard.type != CardType.End);
 
         if (currentCard.isDefaultCard != true)
         {
@@ -420,7 +440,8 @@ public class CardView : MonoBehaviour
                         // card only while it is still in one of the lists.
                         List<Card> cardList = editor.GetListOfCard(currentCard);
 
-                        currentEditorCard.Remove();
+                        if (currentEditorCard != null)
+                            currentEditorCard.Remove();
                         cardList.Remove(currentCard);
                         editorHandler.cardContainer.gameObject.SetActive(true);
                         transform.Find("OptionButons").gameObject.SetActive(false);

@@ -37,8 +37,8 @@ public class DynamicTooltipWindow : MonoBehaviour
 
 		button.onClick.AddListener(() =>
 		{
-			// With a non-empty list index only reaches Count - 1, because the window is destroyed
-			// on the last step instead of incrementing past it.
+			// With a non-empty list index only reaches Count - 1, because the window ends (onEnd,
+			// then destroyed) on the last step instead of incrementing past it.
 			if(index != steps.Count) //I'm on an ongoing step.
 			{
 				if(GetStep(index).buttonAction != null)
@@ -48,6 +48,11 @@ public class DynamicTooltipWindow : MonoBehaviour
 
 				if(index == steps.Count - 1) //The current step is the last step.
 				{
+					if(onEnd != null)
+					{
+						onEnd.Invoke();
+					}
+
 					Destroy(gameObject);
 				}
 				else //Going to next step.

@@ -319,11 +319,12 @@ public class EditorHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// The loading screen stays visible until a load coroutine sets isStoryLoaded. Because that
-    /// flag is never reset to false, a second load hides the screen on the coroutine's first check.
+    /// The loading screen stays visible until a load coroutine sets isStoryLoaded, which each
+    /// load resets first.
     /// </summary>
     IEnumerator LoadingScreen()
     {
+        isStoryLoaded = false;
         loadingScreen.SetActive(true);
         yield return new WaitUntil(() => isStoryLoaded);
         loadingScreen.SetActive(false);
@@ -650,6 +651,10 @@ public class EditorHandler : MonoBehaviour
             return;
         }
 
+        // The card view opened over the deck only closes, unsaved, back to the deck it covers.
+        if (editorView == EditorView.CardView)
+            cardView.CloseUnsaved();
+
         // This check comes after the null-chapter check, so an alert is shown even when the deck
         // view is already open.
         if (editorView == EditorView.DeckView)
@@ -685,6 +690,10 @@ public class EditorHandler : MonoBehaviour
         chapterContainer.gameObject.SetActive(false);
         cardContainer.gameObject.SetActive(false);
 
+        // Over the deck the card view is the editor's view until it closes; over the chapters it
+        // stays a window on them.
+        if (editorView == EditorView.DeckView)
+            SetEditorView(EditorView.CardView);
         cardView.EditCard(GetStory().GetCurrentCard());
         chapterContainer.gameObject.SetActive(false);
         cardContainer.gameObject.SetActive(false);

@@ -71,10 +71,10 @@ public sealed class EditorStepContainer : EditorContainer
         }
 
 
-        if (editorHandler.editorView == EditorHandler.EditorView.DeckView)
+        if (editorHandler.editorView != EditorHandler.EditorView.ChapterView)
         {
-            // The destroyed objects are dropped from the list only in deck view; elsewhere the
-            // list keeps references to destroyed steps.
+            // The destroyed objects are dropped from the list wherever the steps are built: in the
+            // deck view and in the card view opened over it. The chapter view has none.
             editorSteps.RemoveAll(c => !c.IsEndStep && !c.IsStartStep);
             addButton.gameObject.SetActive(!enable);
             // With the end step as last child, childCount - 2 puts the add button just before it.

@@ -52,10 +52,13 @@ public class PlayModeDebug : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets no jsonString or isJson, so the reload uses whatever those fields already hold.
+    /// The reload passes this story's JSON to the editor instead of a file path.
     /// </summary>
     public void SetStoryToReloadServer(string json)
     {
+        jsonString = json;
+        isJson = true;
+
         backButton.onClick.AddListener(() =>
         {
             ReloadEditor();

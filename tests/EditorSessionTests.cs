@@ -114,6 +114,7 @@ public class EditorSessionTests : GameTest
         player.Click("Yes");
         player.Click("Settings");
         player.Type("Description", "A tale");
+        player.Toggle("Public");
         player.Click("Add flag");
         player.Type("FlagName", "brave");
         player.Click("Close settings");
@@ -136,11 +137,43 @@ public class EditorSessionTests : GameTest
         Assert.Contains("ResourceName [field] \"Gold\"", shown);
         Assert.Contains("Start [field] \"50\"", shown);
         Assert.Contains("FlagName [field] \"brave\"", shown);
+        // Gold and brave are private, so neither is among the public ones.
+        Assert.Empty(EditorHandler.Instance.settings.publicRessources);
+        Assert.Empty(EditorHandler.Instance.settings.publicFlags);
         player.Click("Close settings");
         player.Click("Open");
         shown = player.Show();
         Assert.Contains("ChapterName \"Morning\"", shown);
         Assert.Contains("RandomCards/Card(Clone)/Edit [button] \"Market\"", shown);
+
+        // The card view over the deck is highlighted, and Deck goes back to the same deck.
+        var handler = EditorHandler.Instance;
+        player.Click("Market");
+        player.Click("Save card");
+        player.Click("OpenCardView");
+        Assert.Equal(handler.viewHighlightColor, handler.openCardViewBtn.color);
+        player.Click("OpenDeckView");
+        shown = player.Show();
+        Assert.DoesNotContain("CardView/Window", shown);
+        Assert.Single(shown.Split('\n'), l => l.EndsWith("RandomCards/Card(Clone)/Edit [button] \"Market\""));
+        // An end card turned into a normal one shows its outcomes there.
+        player.Click("Add end card");
+        player.Click("EndCards/Card(Clone)/Edit");
+        player.Choose("CardType", 3);
+        player.Click("CancelCard");
+        player.Click("OpenCardView");
+        Assert.Contains("CardView/Window/LeftTitle", player.Show());
+        player.Click("CancelCard");
+        // Deleted there after the deck was built anew, the card leaves the deck and the view.
+        player.Click("Market");
+        player.Click("Save card");
+        player.Click("OpenChapterView");
+        player.Click("Open");
+        player.Click("OpenCardView");
+        player.Click("Delete card");
+        player.Click("Delete");
+        Assert.Equal(0, DeckSize());
+        Assert.DoesNotContain("\"Market\"", player.Show());
     }
 
     // Bob's story in the cloud, sent as bob; the UI's player logs in afterwards.
@@ -265,6 +298,12 @@ public class EditorSessionTests : GameTest
             player.Swipe(true);
         Assert.Equal("Editor", SceneManager.GetActiveScene().name);
         Assert.Equal("Tale", EditorHandler.Instance.GetStory().title);
+
+        // Given a story's JSON, the overlay takes that story back to the editor.
+        var debug = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("PlayModeDebug"))).GetComponent<PlayModeDebug>();
+        debug.SetStoryToReloadServer(File.ReadAllText(StoryFile("Tale")).Replace("\"title\":\"Tale\"", "\"title\":\"Cloudy\""));
+        player.Click("Back to editor");
+        Assert.Equal("Cloudy", EditorHandler.Instance.GetStory().title);
     }
 
     [Fact]
@@ -308,12 +347,15 @@ public class EditorSessionTests : GameTest
         player.Click("Editor");
         player.Click("New");
         Assert.Contains("DeckView/KeySteps/Tooltip(Clone)/Title \"Key cards\"", player.Show());
+        bool ended = false;
+        UnityEngine.Object.FindObjectOfType<DynamicTooltipWindow>().AddOnEnd(() => ended = true);
         player.Click("Next");
         Assert.Contains("DeckView/RandomCards/Tooltip(Clone)/Title \"Random cards\"", player.Show());
         player.Click("Next");
         Assert.Contains("DeckView/EndCards/Tooltip(Clone)/Title \"End cards\"", player.Show());
         player.Click("Got it");
         Assert.DoesNotContain("Tooltip(Clone)", player.Show());
+        Assert.True(ended);
 
         player.Click("Menu");
         player.Click("No");
