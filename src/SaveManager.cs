@@ -27,7 +27,6 @@ public class SaveManager
         using (var file = new FileStream(path, FileMode.Create))
         {
             bf.Serialize(file, yourClass);
-            file.Close();
         }
 	}
 
@@ -41,8 +40,6 @@ public class SaveManager
             using (var file = new FileStream(path, FileMode.Open))
             {
                 object file2 = bf.Deserialize(file);
-
-                file.Close();
 
                 return (T) System.Convert.ChangeType(file2, typeof(T));
             }
