@@ -3,7 +3,7 @@ using GameSparks.Api.Requests;
 using SimpleJSON;
 using Xunit;
 
-// Cloud jobs J8 to J13. The game has no log-out and hides the log-in panel once a player is in, so
+// Cloud jobs. The game has no log-out and hides the log-in panel once a player is in, so
 // a second player is signed up first and then logged in through GSparks.LogIn, the log-in button's
 // own call; the scene stays where it is.
 public class CloudTests : GameTest

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Editor jobs J25 to J31: saving, loading, undo and redo, test play, leaving, tutorial and tooltips.
+// Editor jobs: saving, loading, undo and redo, test play, leaving, tutorial and tooltips.
 public class EditorSessionTests : GameTest
 {
     string StoryFile(string title) { return Path.Combine(dataPath, title + ".txt"); }

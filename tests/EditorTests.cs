@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Editor jobs J18-J24 and J32, run through the console as a person does.
+// Editor jobs, run through the console as a person does.
 public class EditorTests : GameTest
 {
     // Runs console lines one after another; answers all they printed.

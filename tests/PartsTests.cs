@@ -15,7 +15,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Parts that callers use directly, tested through the game's own classes (J33 to J38).
+// Parts that callers use directly, tested through the game's own classes.
 public class PartsTests : GameTest
 {
     readonly List<Settings.GlobalResource> resources;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J14 to J17: the story list, playing a story by swiping, leaving, the resource preview.
+// Play jobs: the story list, playing a story by swiping, leaving, the resource preview.
 public class PlayTests : GameTest
 {
     const string Gold = "{'name':'Gold','value':50,'minValue':0,'maxValue':100,'isPublic':true}";
