@@ -475,7 +475,7 @@ public class CardView : MonoBehaviour
         requirement.SetText(c.Text);
         if (c.isDefaultCard == false)
         {
-            requirement.LoadRequirmentFields(c.requiredFlags, c.resourceRequirements);
+            requirement.LoadRequirementFields(c.requiredFlags, c.resourceRequirements);
         }
         requirement.SetMultipleChoices(c.enableChoices);
 
@@ -507,7 +507,7 @@ public class CardView : MonoBehaviour
         requirement.SetText(c.Text);
         if (c.isDefaultCard == false)
         {
-            requirement.LoadRequirmentFields(c.requiredFlags, c.resourceRequirements);
+            requirement.LoadRequirementFields(c.requiredFlags, c.resourceRequirements);
         }
         requirement.SetMultipleChoices(c.enableChoices);
 

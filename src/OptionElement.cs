@@ -106,9 +106,7 @@ public class OptionElement : MonoBehaviour
     {
         // A name not in the list gives -1; Dropdown clamps the value, so the first option is
         // selected.
-        var index = valueName.options.FindIndex(f => f.text == name);
-
-        valueName.value = index;
+        valueName.value = valueName.options.FindIndex(f => f.text == name);
     }
 
     public float GetResourceValue()
@@ -127,7 +125,7 @@ public class OptionElement : MonoBehaviour
     {
         // Switching to the current type does nothing once the list is filled, so the list is not
         // rebuilt and the selection stays.
-        if (GetRequriementType() == type && valueName.options.Count > 0)
+        if (GetSourceType() == type && valueName.options.Count > 0)
         {
             return;
         }
@@ -149,14 +147,14 @@ public class OptionElement : MonoBehaviour
         this.type = type;
     }
 
-    public SourceType GetRequriementType()
+    public SourceType GetSourceType()
     {
         return type;
     }
 
     public bool isResource()
     {
-        if (GetRequriementType() == SourceType.Resource)
+        if (GetSourceType() == SourceType.Resource)
         {
             return true;
         }
@@ -166,7 +164,7 @@ public class OptionElement : MonoBehaviour
 
     public bool isFlag()
     {
-        if (GetRequriementType() == SourceType.Flag)
+        if (GetSourceType() == SourceType.Flag)
         {
             return true;
         }

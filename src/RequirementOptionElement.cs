@@ -49,7 +49,7 @@ public class RequirementOptionElement : OptionElement
 
     }
 
-    public Requirement.RequirementType GetRequirmenetType()
+    public Requirement.RequirementType GetRequirementType()
     {
         return requirementType;
     }

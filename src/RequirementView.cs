@@ -11,7 +11,7 @@ public class RequirementView : CardSectionView
 
     public void InitialiseAddButton()
     {
-        this.addButton.onClick.AddListener(() => { Debug.Log("AAAAA"); this.AddRequirmentResource(); });
+        this.addButton.onClick.AddListener(() => { Debug.Log("AAAAA"); this.AddRequirementResource(); });
     }
     public void SetMultipleChoices(bool enable) { this.choices.isOn = enable; }
 
@@ -20,50 +20,50 @@ public class RequirementView : CardSectionView
     /// <summary>
     /// Bracket requirements fill a min and a max field. Any other type fills a single value.
     /// </summary>
-    public void AddRequirmentResource(Requirement requirement = null) {
+    public void AddRequirementResource(Requirement requirement = null) {
 
         GameObject goTmp = GameObject.Instantiate(Resources.Load("EditorPrefabs/Requirement"),
             optionsContainer.transform) as GameObject;
-        RequirementOptionElement podcastControl = goTmp.GetComponent<RequirementOptionElement>();
-        podcastControl.Initialise();
-        podcastControl.UpdateResources();
+        RequirementOptionElement optionElement = goTmp.GetComponent<RequirementOptionElement>();
+        optionElement.Initialise();
+        optionElement.UpdateResources();
         if (requirement != null)
         {
-            podcastControl.SetName(requirement.name);
-            podcastControl.SetRequirementType(requirement.type);
+            optionElement.SetName(requirement.name);
+            optionElement.SetRequirementType(requirement.type);
             if (requirement.type == Requirement.RequirementType.BRACKET)
             {
-                podcastControl.SetMax(requirement.MaxValue);
-                podcastControl.SetMin(requirement.MinValue);
+                optionElement.SetMax(requirement.MaxValue);
+                optionElement.SetMin(requirement.MinValue);
             }
             else
-                podcastControl.SetResourceValue(requirement.Value);
+                optionElement.SetResourceValue(requirement.Value);
         }
         // Deleting removes the requirement from the current card at once. For a new row the
         // requirement is null, and Remove finds nothing and returns false.
-        podcastControl.SetDeleteButtonListener(() => {
-            podcastControl.isDeleted = true;
-            podcastControl.gameObject.SetActive(false);
+        optionElement.SetDeleteButtonListener(() => {
+            optionElement.isDeleted = true;
+            optionElement.gameObject.SetActive(false);
             EditorHandler.Instance.GetStory().GetCurrentCard().resourceRequirements.Remove(requirement);
         });
-        this.requirementViews.Add(podcastControl);
+        this.requirementViews.Add(optionElement);
     }
 
     public void AddRequirementFlag(Flag flag = null) {
 
         GameObject goTmp = GameObject.Instantiate(Resources.Load("EditorPrefabs/Requirement"),
             optionsContainer.transform) as GameObject;
-        RequirementOptionElement podcastControl = goTmp.GetComponent<RequirementOptionElement>();
-        podcastControl.Initialise();
-        podcastControl.typeDropdown.value = 1;
-        podcastControl.UpdateFlags();
+        RequirementOptionElement optionElement = goTmp.GetComponent<RequirementOptionElement>();
+        optionElement.Initialise();
+        optionElement.typeDropdown.value = (int)OptionElement.SourceType.Flag;
+        optionElement.UpdateFlags();
         if (flag != null)
         {
-            podcastControl.SetFlagPublic(flag.isPublic);
-            podcastControl.SetName(flag.name);
-            podcastControl.SetDeleteButtonListener(() => {
-                podcastControl.isDeleted = true;
-                podcastControl.gameObject.SetActive(false);
+            optionElement.SetFlagPublic(flag.isPublic);
+            optionElement.SetName(flag.name);
+            optionElement.SetDeleteButtonListener(() => {
+                optionElement.isDeleted = true;
+                optionElement.gameObject.SetActive(false);
                 // Only flag rows loaded from the card remove their flag on delete. New rows are
                 // just hidden.
                 EditorHandler.Instance.GetStory().GetCurrentCard().requiredFlags.Remove(flag);
@@ -71,13 +71,13 @@ public class RequirementView : CardSectionView
         }
         else
         {
-            podcastControl.SetDeleteButtonListener(() => {
-                podcastControl.isDeleted = true;
-                podcastControl.gameObject.SetActive(false);
+            optionElement.SetDeleteButtonListener(() => {
+                optionElement.isDeleted = true;
+                optionElement.gameObject.SetActive(false);
 
             });
         }
-        this.requirementViews.Add(podcastControl);
+        this.requirementViews.Add(optionElement);
     }
 
     public void SaveRequirementFields(out List<Flag> flags, out List<Requirement> requirements)
@@ -89,25 +89,24 @@ public class RequirementView : CardSectionView
             if (this.requirementViews[i].isDeleted) continue;
             else if (this.requirementViews[i].isFlag())
             {
-                Flag flag = new Flag(this.requirementViews[i].GetName(), this.requirementViews[i].isPublic);
-                savedFlags.Add(flag);
+                savedFlags.Add(new Flag(this.requirementViews[i].GetName(), this.requirementViews[i].isPublic));
 
             }
             else if (this.requirementViews[i].isResource())
             {
-                Requirement resource = new Requirement(this.requirementViews[i].requirementType, this.requirementViews[i].GetName(), this.requirementViews[i].GetResourceValue(), 0);
-                resource.type = this.requirementViews[i].GetRequirmenetType();
+                Requirement requirement = new Requirement(this.requirementViews[i].requirementType, this.requirementViews[i].GetName(), this.requirementViews[i].GetResourceValue(), 0);
+                requirement.type = this.requirementViews[i].GetRequirementType();
                 // For BRACKET the row's bounds are saved, e.g. min 2 and max 5 give MinValue 2 and
                 // MaxValue 5. Other types store only Value.
-                if (this.requirementViews[i].GetRequirmenetType() == Requirement.RequirementType.BRACKET)
+                if (this.requirementViews[i].GetRequirementType() == Requirement.RequirementType.BRACKET)
                 {
-                    resource.MinValue = this.requirementViews[i].Min();
-                    resource.MaxValue = this.requirementViews[i].Max();
+                    requirement.MinValue = this.requirementViews[i].Min();
+                    requirement.MaxValue = this.requirementViews[i].Max();
                 }
                 else
-                    resource.Value = this.requirementViews[i].GetResourceValue();
+                    requirement.Value = this.requirementViews[i].GetResourceValue();
                
-                savedRequirements.Add(resource);
+                savedRequirements.Add(requirement);
 
             }
         }
@@ -121,7 +120,7 @@ public class RequirementView : CardSectionView
     /// Appends rows without clearing existing ones. Flags come first, then requirements. Null lists
     /// throw.
     /// </summary>
-    public void LoadRequirmentFields(List<Flag> flags, List<Requirement> requirments)
+    public void LoadRequirementFields(List<Flag> flags, List<Requirement> requirements)
     {
         for (int i = 0; i < flags.Count; i++)
         {
@@ -129,9 +128,9 @@ public class RequirementView : CardSectionView
 
         }
 
-        for (int i = 0; i < requirments.Count; i++)
+        for (int i = 0; i < requirements.Count; i++)
         {
-            AddRequirmentResource(requirments[i]);
+            AddRequirementResource(requirements[i]);
 
         }
 

@@ -39,20 +39,20 @@ public class ResolutionView : CardSectionView
     {
         GameObject goTmp = GameObject.Instantiate(Resources.Load("EditorPrefabs/Resolution"),
            optionsContainer.transform) as GameObject;
-        ResolutionOptionElement podcastControl = goTmp.GetComponent<ResolutionOptionElement>();
-        podcastControl.Initialise();
-        podcastControl.typeDropdown.value = 1;
-        podcastControl.SetSourceType(OptionElement.SourceType.Flag);
+        ResolutionOptionElement optionElement = goTmp.GetComponent<ResolutionOptionElement>();
+        optionElement.Initialise();
+        optionElement.typeDropdown.value = (int)OptionElement.SourceType.Flag;
+        optionElement.SetSourceType(OptionElement.SourceType.Flag);
         if (flag != null)
         {
-            podcastControl.SetName(flag.name);
-            podcastControl.SetFlagPublic(flag.isPublic);
-            podcastControl.SetDeleteButtonListener(() =>
+            optionElement.SetName(flag.name);
+            optionElement.SetFlagPublic(flag.isPublic);
+            optionElement.SetDeleteButtonListener(() =>
             {
                 // Marking the row is what keeps it out of SaveResolutionFields. Hiding alone would
                 // not.
-                podcastControl.isDeleted = true;
-                podcastControl.gameObject.SetActive(false);
+                optionElement.isDeleted = true;
+                optionElement.gameObject.SetActive(false);
                 Flag remove = EditorHandler.Instance.GetStory().GetCurrentCard().leftResolution.flagChange.Find(re => re == flag);
                 if(remove == null)
                     remove = EditorHandler.Instance.GetStory().GetCurrentCard().rightResolution.flagChange.Find(re => re == flag);
@@ -60,34 +60,34 @@ public class ResolutionView : CardSectionView
         }
         else
         {
-            podcastControl.SetDeleteButtonListener(() =>
+            optionElement.SetDeleteButtonListener(() =>
             {
-                podcastControl.isDeleted = true;
-                podcastControl.gameObject.SetActive(false);
+                optionElement.isDeleted = true;
+                optionElement.gameObject.SetActive(false);
             });
         }
-        this.resolutionViews.Add(podcastControl);
+        this.resolutionViews.Add(optionElement);
     }
 
     public void AddResolutionResource(Resource resource = null)
     {
         GameObject goTmp = GameObject.Instantiate(Resources.Load("EditorPrefabs/Resolution"),
             optionsContainer.transform) as GameObject;
-        ResolutionOptionElement podcastControl = goTmp.GetComponent<ResolutionOptionElement>();
-        podcastControl.Initialise();
-        podcastControl.UpdateResources();
+        ResolutionOptionElement optionElement = goTmp.GetComponent<ResolutionOptionElement>();
+        optionElement.Initialise();
+        optionElement.UpdateResources();
         if (resource != null)
         {
-            podcastControl.SetSourceType(OptionElement.SourceType.Resource);
-            podcastControl.SetName(resource.name);
-            podcastControl.SetResourceValue(resource.Value);
+            optionElement.SetSourceType(OptionElement.SourceType.Resource);
+            optionElement.SetName(resource.name);
+            optionElement.SetResourceValue(resource.Value);
             // The dropdown index is the integer value of operatorType, so the dropdown entries
             // must stay in enum order.
-            podcastControl.actionDropdown.value = (int)resource.operatorType;
-            podcastControl.SetDeleteButtonListener(() =>
+            optionElement.actionDropdown.value = (int)resource.operatorType;
+            optionElement.SetDeleteButtonListener(() =>
             {
-                podcastControl.isDeleted = true;
-                podcastControl.gameObject.SetActive(false);
+                optionElement.isDeleted = true;
+                optionElement.gameObject.SetActive(false);
                 Resource remove = EditorHandler.Instance.GetStory().GetCurrentCard().leftResolution.resourceChange.Find(re => re == resource);
                 if(remove == null)
                     remove = EditorHandler.Instance.GetStory().GetCurrentCard().rightResolution.resourceChange.Find(re => re == resource);
@@ -95,13 +95,13 @@ public class ResolutionView : CardSectionView
         }
         else
         {
-            podcastControl.SetDeleteButtonListener(() =>
+            optionElement.SetDeleteButtonListener(() =>
             {
-                podcastControl.isDeleted = true;
-                podcastControl.gameObject.SetActive(false);
+                optionElement.isDeleted = true;
+                optionElement.gameObject.SetActive(false);
             });
         }
-        this.resolutionViews.Add(podcastControl);
+        this.resolutionViews.Add(optionElement);
     }
 
     /// <summary>
@@ -118,8 +118,7 @@ public class ResolutionView : CardSectionView
             if (this.resolutionViews[i].isDeleted) continue;
             else if (this.resolutionViews[i].isFlag())
             {
-                Flag flag = new Flag(this.resolutionViews[i].GetName(), this.resolutionViews[i].isPublic);
-                savedFlags.Add(flag);
+                savedFlags.Add(new Flag(this.resolutionViews[i].GetName(), this.resolutionViews[i].isPublic));
 
             }
             else if (this.resolutionViews[i].isResource())
@@ -140,7 +139,7 @@ public class ResolutionView : CardSectionView
     /// Appends rows without clearing existing ones, so loading twice shows duplicates. Flags are
     /// added before resources. Null lists throw.
     /// </summary>
-    public void LoadResolutionFields(List<Flag> flags, List<Resource> resource)
+    public void LoadResolutionFields(List<Flag> flags, List<Resource> resources)
     {
         for (int i = 0; i < flags.Count; i++)
         {
@@ -148,9 +147,9 @@ public class ResolutionView : CardSectionView
 
         }
 
-        for (int i = 0; i < resource.Count; i++)
+        for (int i = 0; i < resources.Count; i++)
         {
-            AddResolutionResource(resource[i]);
+            AddResolutionResource(resources[i]);
 
         }
 
