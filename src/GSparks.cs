@@ -50,7 +50,7 @@ public class GSparks : MonoBehaviour
 	public string DisplayName { get { return displayName; } set { displayName = value; } }
 	public string Email { get { return email; } set { email = value; } }
     public string AuthToken { get { return authToken; } }
-	public bool isFirstRegristration { get { return isNewPlayer.Value; } }
+	public bool isFirstRegistration { get { return isNewPlayer.Value; } }
 	public string UserId { get { return userId; } }
     public bool SaveLogin { get { return gsUI.saveLoginToggle.isOn; } }
 
@@ -112,7 +112,7 @@ public class GSparks : MonoBehaviour
             case AuthState.LoggedOut:
                 break;
             case AuthState.LoggedIn:
-                LogInSuccessfull();
+                LogInSuccessful();
                 ToggleUI(false);
                 break;
             case AuthState.LogInFailed:
@@ -125,7 +125,7 @@ public class GSparks : MonoBehaviour
         this.authState = authState;
     }
 
-    void LogInSuccessfull()
+    void LogInSuccessful()
     {
         SceneManager.LoadScene("StartScreen");
     }
@@ -141,7 +141,7 @@ public class GSparks : MonoBehaviour
         Alert alert = new Alert(AlertType.Warning);
         alert.SetMessage("Signup Failed!").AddButton("ok", () => { }).Show();
     }
-    void SignUpSuccessfull()
+    void SignUpSuccessful()
     {
         SetInfoText("Thanks");
         Alert alert = new Alert(AlertType.Warning);
@@ -190,7 +190,7 @@ public class GSparks : MonoBehaviour
         tutorialFlag = false;
     }
 
-    public void SendPaswordRecoveryRequest(string email)
+    public void SendPasswordRecoveryRequest(string email)
     {
         GSRequestData data = new GSRequestData();
         data.Add("email", email);
@@ -278,7 +278,7 @@ public class GSparks : MonoBehaviour
         {
             if(response.HasErrors)
             {
-                Debug.LogError("Player not deleted! "+response.Errors.JSON.ToString());
+                Debug.LogError("Player not deleted! "+response.Errors.JSON);
             }
             else
             {
@@ -303,7 +303,7 @@ public class GSparks : MonoBehaviour
         {
             if (response.HasErrors)
             {
-                Debug.LogError(response.Errors.JSON.ToString());
+                Debug.LogError(response.Errors.JSON);
             }
             else //file delted on Server
             {
@@ -371,7 +371,7 @@ public class GSparks : MonoBehaviour
 
     public void SendSecurityMail()
     {
-        SendPaswordRecoveryRequest(gsUI.userNewNameField.text);
+        SendPasswordRecoveryRequest(gsUI.userNewNameField.text);
     }
 
     #region UI_Buttons
@@ -410,9 +410,9 @@ public class GSparks : MonoBehaviour
         searchMachine.ClearSearch();
     }
 
-	public void AddCloudStory(string storieId, string storyTitle)
+	public void AddCloudStory(string storyId, string storyTitle)
 	{
-		downloadedStoriesIds += storieId + "&";
+		downloadedStoriesIds += storyId + "&";
 		downloadedStoriesTitles += storyTitle + "&";
 
 		new LogEventRequest()
@@ -449,26 +449,26 @@ public class GSparks : MonoBehaviour
         List<string> titleList1 = (from s in titles where s != storyName select s).ToList<string>();
         List<string> titleList = (from s in titleList1 where s != string.Empty select s).ToList<string>();
 
-        string newList = string.Empty;
+        string idString = string.Empty;
 		for (int i = 0; i < newFilteredList.Count; i++)
 		{
-			newList += newFilteredList[i] + "&";
+			idString += newFilteredList[i] + "&";
 		}
-		if (newList.Length < 2)
+		if (idString.Length < 2)
         {
-            newList = string.Empty;
+            idString = string.Empty;
         }
 
-        string titleSring = string.Empty;
+        string titleString = string.Empty;
         for (int i = 0; i < titleList.Count; i++)
         {
-            titleSring += titleList[i] + "&";
+            titleString += titleList[i] + "&";
         }
-        if (titleSring.Length < 2)
+        if (titleString.Length < 2)
         {
-            titleSring = string.Empty;
+            titleString = string.Empty;
         }
-        UpdateCloudStories(newList, titleSring);
+        UpdateCloudStories(idString, titleString);
     }
     #endregion
 }

@@ -46,8 +46,8 @@ public class JSONConverter
         // "flags", "seriesCards" or "chapters" leaves the matching list empty.
         for (var i = 0; i < jsonNode["endCards"].Count; i++)
         {
-            var step = jsonNode["endCards"][i];
-            story.endCards.Add(ReadCard(step));
+            var endCardNode = jsonNode["endCards"][i];
+            story.endCards.Add(ReadCard(endCardNode));
         }
         for (var i = 0; i < resourceNode.Count; i++)
         {
@@ -60,9 +60,9 @@ public class JSONConverter
 
         for (var i = 0; i < flagNode.Count; i++)
         {
-            var resource = flagNode[i];
-            var res = ReadGlobalFlag((string) resource["name"], (bool) resource["isPublic"], (bool)resource["raised"]);
-            flags.Add(res);
+            var flagEntry = flagNode[i];
+            var flag = ReadGlobalFlag((string) flagEntry["name"], (bool) flagEntry["isPublic"], (bool)flagEntry["raised"]);
+            flags.Add(flag);
         }
 
         // Each series entry is an object with a "cards" array, and each entry becomes one list in
@@ -70,21 +70,21 @@ public class JSONConverter
         for (var i = 0; i < jsonNode["seriesCards"].Count; i++)
         {
             var cards = jsonNode["seriesCards"][i]["cards"];
-            var keystep = new List<Card>();
+            var seriesStep = new List<Card>();
             for (var z = 0; z < cards.Count; z++)
             {
-                keystep.Add(ReadCard(cards[z]));
-                Debug.Log(keystep[z].title);
+                seriesStep.Add(ReadCard(cards[z]));
+                Debug.Log(seriesStep[z].title);
             }
 
-            story.seriesSteps.Add(keystep);
+            story.seriesSteps.Add(seriesStep);
         }
 
         story.globalFlags = flags;
         for (var i = 0; i < jsonNode["chapters"].Count; i++)
         {
             var chapterNode = jsonNode["chapters"][i];
-           var storyChapter = ReadCard(chapterNode["endCard"]);
+           var endCard = ReadCard(chapterNode["endCard"]);
             var chapter = new Chapter((string) chapterNode["title"], null, null, null);
             // Start and end cards are read as separate Card objects, each from its own node.
             chapter.endKeyCard = ReadCard(chapterNode["endCard"]);
@@ -268,17 +268,16 @@ public class JSONConverter
     /// <summary>
     /// Unlike local flags, global flags restore their raised state.
     /// </summary>
-    private Flag ReadGlobalFlag(string name, bool isPubic, bool isRaised)
+    private Flag ReadGlobalFlag(string name, bool isPublic, bool isRaised)
     {
-        var flag = new Flag(name, isPubic);
+        var flag = new Flag(name, isPublic);
         flag.raised = isRaised;
         return flag;
     }
 
     private Flag ReadLocalFlag(string name, bool isPublic)
     {
-        var flag = new Flag(name, isPublic);
-        return flag;
+        return new Flag(name, isPublic);
     }
 
     /// <summary>
@@ -289,9 +288,7 @@ public class JSONConverter
     /// <returns></returns>
     private Resource ReadLocalResource(string name, float value)
     {
-        var resource = new Resource(name, value);
-
-        return resource;
+        return new Resource(name, value);
     }
 
     /// <summary>
@@ -358,12 +355,12 @@ public class JSONConverter
         return jsonnode;
     }
 
-    private JSONNode WriteGlobalFlags(Settings.GlobalFlag flags)
+    private JSONNode WriteGlobalFlags(Settings.GlobalFlag flag)
     {
         JSONNode jsonNode = new JSONObject();
 
-        jsonNode.Add("name", flags.GetName());
-        jsonNode.Add("isPublic", flags.isPublic());
+        jsonNode.Add("name", flag.GetName());
+        jsonNode.Add("isPublic", flag.isPublic());
         // Global flags are always saved lowered. FromJSON still reads "raised" from each entry.
         jsonNode.Add("raised", false);
         return jsonNode;
@@ -385,8 +382,8 @@ public class JSONConverter
         // The end card is the first card flagged isEndKey, taken from the first key step that
         // holds one. When no step has such a card, the first card of the last key step is
         // written, as play falls back to it.
-        var endKeyCards = c.keySteps.Find(key => key.Find(card => card.isEndKey) != null);
-        jsonNode.Add("endCard", WriteCard(endKeyCards != null ? endKeyCards.Find(card => card.isEndKey) : c.keySteps.Last()[0]));
+        var endKeyStep = c.keySteps.Find(key => key.Find(card => card.isEndKey) != null);
+        jsonNode.Add("endCard", WriteCard(endKeyStep != null ? endKeyStep.Find(card => card.isEndKey) : c.keySteps.Last()[0]));
         var normalCardNodes = new JSONArray();
         for (var i = 0; i < c.normalDeck.cards.Count; i++) normalCardNodes.Add(WriteCard(c.normalDeck.cards[i]));
 

@@ -39,9 +39,7 @@ public class SaveManager
             bf.Binder = new SaveGameBinder();
             using (var file = new FileStream(path, FileMode.Open))
             {
-                object file2 = bf.Deserialize(file);
-
-                return (T) System.Convert.ChangeType(file2, typeof(T));
+                return (T) System.Convert.ChangeType(bf.Deserialize(file), typeof(T));
             }
         }
         // A missing file gives default(T), which is null for class types.

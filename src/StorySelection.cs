@@ -231,17 +231,17 @@ public class StorySelection : MonoBehaviour {
 				JSONNode node = JSON.Parse(response.ScriptData.JSON);
 				Debug.Log ("node[stories].Count " + node ["stories"].Count);
 				for (int i = 0; i < node ["stories"].Count; i++) {
-					JSONNode aux = node ["stories"] [i] ["data"];
+					JSONNode storyData = node ["stories"] [i] ["data"];
 					string objectId = node ["stories"] [i] ["id"];
-					string storyTitle = aux ["fileName"];
-					string playerName = aux ["playerName"];
+					string storyTitle = storyData ["fileName"];
+					string playerName = storyData ["playerName"];
 
                     GameObject currentButton = Instantiate (buttonPrefab, buttonContainer.transform.position, Quaternion.identity, buttonContainer.transform);
                     LoadStoryButton currentLoadButton = currentButton.GetComponent<LoadStoryButton>();
 					Debug.Log ("currentLoadButton.storyName " + currentLoadButton.storyName);
                     currentLoadButton.isFromServer = true;
-					string storyName = aux ["fileName"];
-                    currentLoadButton.SetText(storyName.Replace(".txt", string.Empty) + " (Cloud)", playerName, aux["description"]);
+					string storyName = storyData ["fileName"];
+                    currentLoadButton.SetText(storyName.Replace(".txt", string.Empty) + " (Cloud)", playerName, storyData["description"]);
 					GSparks.Instance.downloadedStoriesIds += objectId + "&";
 					// Keeps the text before the first dot, so "my.story.txt" gives "my", while the
 					// label above only strips ".txt".

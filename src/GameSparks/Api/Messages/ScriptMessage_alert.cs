@@ -20,8 +20,7 @@ namespace GameSparks.Api.Messages{
 			GSMessage.handlers.Add ("." + "ScriptMessage_alert", Create);
 		}
 		private static ScriptMessage_alert Create(Core.GSData data) {
-			ScriptMessage_alert obj = new ScriptMessage_alert (data);
-			return obj;
+			return new ScriptMessage_alert (data);
 		}
 		
 		public override void NotifyListeners()
