@@ -26,34 +26,34 @@ public class AudioManager : MonoBehaviour {
 		// Loads every AudioClip under any Resources folder. Ids are kept in PlayerPrefs keyed by
 		// clip name, so a clip keeps its id across launches, and two clips with the same name
 		// share one key.
-		AudioClip[] loadImages = Resources.LoadAll<AudioClip> (string.Empty);
-		foreach (var load in loadImages) {
-			AudioContainer ic;
+		AudioClip[] loadedClips = Resources.LoadAll<AudioClip> (string.Empty);
+		foreach (var load in loadedClips) {
+			AudioContainer container;
 			if (PlayerPrefs.GetString(load.name) != string.Empty) {
-				ic = new AudioContainer (load, new System.Guid (PlayerPrefs.GetString(load.name)));
+				container = new AudioContainer (load, new System.Guid (PlayerPrefs.GetString(load.name)));
 			} else {
-				ic = new AudioContainer (load);
-				PlayerPrefs.SetString(ic.audioClip.name, ic.id + string.Empty);
+				container = new AudioContainer (load);
+				PlayerPrefs.SetString(container.audioClip.name, container.id + string.Empty);
 			}
-			audioList.Add (ic);
+			audioList.Add (container);
 		}
     }
 
   	public AudioClip FindClip(string audioClipID) {
 		// Ids are compared as Guid strings, so the argument must use the default lower-case
 		// hyphenated form. Returns null when nothing matches.
-		IEnumerable<AudioContainer> imgEnum = audioList.Where (ac => ac.id.ToString () == audioClipID);
+		IEnumerable<AudioContainer> matches = audioList.Where (ac => ac.id.ToString () == audioClipID);
 		AudioContainer found = null;
-		if (imgEnum.Count () > 0)
-			found = imgEnum.ToArray()[0];
+		if (matches.Count () > 0)
+			found = matches.ToArray()[0];
 		return found != null ? found.audioClip : null;
 	}
 
 	public AudioContainer FindContainer(string audioClipID) {
-		IEnumerable<AudioContainer> imgEnum = audioList.Where (ac => ac.id.ToString () == audioClipID);
+		IEnumerable<AudioContainer> matches = audioList.Where (ac => ac.id.ToString () == audioClipID);
 		AudioContainer found = null;
-		if (imgEnum.Count () > 0)
-			found = imgEnum.ToArray()[0];
+		if (matches.Count () > 0)
+			found = matches.ToArray()[0];
 		return found;
 	}
 

@@ -255,9 +255,8 @@ public class CGD4EEditor : MonoBehaviour
 	}
 
 
-	public EditorStep CreateStep(List<Card> cards, EditorStepContainer container, int keyStepIndex, CardType type)
+	public EditorStep CreateStep(List<Card> cards, EditorStepContainer container, int stepIndex, CardType type)
 	{
-		Story currentStory = editorHandler.GetStory();
 		GameObject editorStepPrefab = Instantiate((GameObject)Resources.Load("EditorPrefabs/Step"),container.container);
 		EditorStep editorStep = editorStepPrefab.GetComponent<EditorStep>();
 		editorStep.Initialise();
@@ -271,30 +270,30 @@ public class CGD4EEditor : MonoBehaviour
 
 		// A step holding a start or end key is marked as such; otherwise it must contain a default
 		// card, and one is created if none exists.
-		Card endCard = cards.Find(c => c.isStartKey || c.isEndKey);
-		if (endCard == null)
+		Card keyCard = cards.Find(c => c.isStartKey || c.isEndKey);
+		if (keyCard == null)
 		{
 			Card defaultCard = cards.Find(cc => cc.isDefaultCard && !cc.isStartKey && !cc.isEndKey);
 			if (defaultCard == null)
 			{
-				defaultCard = editorStep.AddStandartCard(type);
+				defaultCard = editorStep.AddStandardCard(type);
 				// A series step's default card goes into its own list among the story's series steps.
 				if (type == CardType.Series)
-					editorHandler.GetStory().AddSeriesCard(keyStepIndex, defaultCard);
+					editorHandler.GetStory().AddSeriesCard(stepIndex, defaultCard);
 				else
-					editorHandler.GetStory().GetCurrentChapter().AddKeyCard(keyStepIndex, defaultCard);
+					editorHandler.GetStory().GetCurrentChapter().AddKeyCard(stepIndex, defaultCard);
 			}
 			else if (type == CardType.Key)
 			{
-				editorHandler.GetStory().GetCurrentChapter().AddKeyCard(keyStepIndex, defaultCard);
+				editorHandler.GetStory().GetCurrentChapter().AddKeyCard(stepIndex, defaultCard);
 			}
 		}
-		else if(endCard.isEndKey)
+		else if(keyCard.isEndKey)
 		{
 			editorStep.IsEndStep = true;
         }
 
-		else if (endCard.isStartKey)
+		else if (keyCard.isStartKey)
 		{	
 			editorStep.IsStartStep = true;
 		}

@@ -61,8 +61,7 @@ public class Chapter
         if (playedCard.type != CardType.End)
         {
            // Returns -1 when the card is in no step; end cards always return 0.
-           int next = keySteps.IndexOf(keySteps.Find(s => s.Contains(playedCard)));
-            return next;
+           return keySteps.IndexOf(keySteps.Find(s => s.Contains(playedCard)));
         }
         return 0;
     }

@@ -548,9 +548,9 @@ public class EditorHandler : MonoBehaviour
     {
         // FindObjectsOfTypeAll also returns inactive objects, so resizers on hidden panels are
         // resized too.
-        var resizerObjcets = Resources.FindObjectsOfTypeAll<SimpleModeResizer>().ToArray();
+        var resizerObjects = Resources.FindObjectsOfTypeAll<SimpleModeResizer>().ToArray();
 
-        foreach(SimpleModeResizer resizerObject in resizerObjcets)
+        foreach(SimpleModeResizer resizerObject in resizerObjects)
         {
             resizerObject.Init();
             resizerObject.Resize(GetStory().basicMode);

@@ -115,7 +115,7 @@ public class EditorStep : EditorObject
         EditorCard newCard = editor.CreateCard(c, editorCardContainer);
     }
 
-    public Card AddStandartCard(CardType cardType)
+    public Card AddStandardCard(CardType cardType)
     {
         // A placeholder card with empty left and right resolutions, marked as default. It is
         // stored on the step but not added to any container.

@@ -15,8 +15,7 @@ public class EditorStyleManager : MonoBehaviour
     /// </summary>
     public static Sprite GetStyle(string name)
     {
-        Sprite s = Resources.Load<Sprite>("Styles/"+name);
-        return s;
+        return Resources.Load<Sprite>("Styles/"+name);
     }
 
     public string GetStyleName(string name)

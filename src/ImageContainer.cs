@@ -25,9 +25,9 @@ public class ImageContainer {
         image = newImage;
     }
 
-	public ImageContainer(Texture newImage, string existingGuid) {
+	public ImageContainer(Texture newImage, string existingId) {
 		this.image = newImage;
-		id = existingGuid;
+		id = existingId;
 	}
 
 	/// <summary>

@@ -36,19 +36,17 @@ public struct word
 
     public static word operator +(word one, number two)
     {
-        word newWord = new word(one.value + two.GetValue().ToString());
-        return newWord;
+        return new word(one.value + two.GetValue().ToString());
     }
 
     public static word operator +(word one, string two)
     {
-        word newWord = new word(one.value + two);
-        return newWord;
+        return new word(one.value + two);
     }
 
     public word Remove(word candidate)
     {
-        return (word)value.Replace(candidate.GetValue(), string.Empty);
+        return value.Replace(candidate.GetValue(), string.Empty);
     }
 
     public void Upper()
@@ -78,14 +76,12 @@ public struct number
 
     public static number operator +(number one, number two)
     {
-        number newNumber = new number(one.value + two.value);
-        return newNumber;
+        return new number(one.value + two.value);
     }
 
     public static number operator -(number one, number two)
     {
-        number newNumber = new number(one.GetValue() - two.GetValue());
-        return newNumber;
+        return new number(one.GetValue() - two.GetValue());
     }
 
     public float GetValue()

@@ -238,7 +238,7 @@ public class ResourceManager : MonoBehaviour
     public void SetResource(Resource rResource)
     {
         // Only the value is copied from the argument; its bounds and operator are ignored.
-        Resource res = resources.Find(rew => rew.name == rResource.name);
+        Resource res = resources.Find(r => r.name == rResource.name);
 
         if (res != null)
         {
@@ -249,7 +249,7 @@ public class ResourceManager : MonoBehaviour
 
     public void SetResource(Resource rResource, float value)
     {
-        Resource res = resources.Find(rew => rew.name == rResource.name);
+        Resource res = resources.Find(r => r.name == rResource.name);
 
         if (res != null)
         {
@@ -400,7 +400,7 @@ public class ResourceManager : MonoBehaviour
 
     public bool RequirementMet(Flag requirement)
     {
-        Flag f = flags.Find(res => res.name == requirement.name);
+        Flag f = flags.Find(flag => flag.name == requirement.name);
         if (f != null)
         {
             // A flag matches when its isPublic state equals the required state, so a requirement

@@ -254,7 +254,7 @@ public class Settings : MonoBehaviour {
 
         categoriesDropdown = sideMenu.GetField<Dropdown>("Settings", "genre");
         // AddOptions appends, so a dropdown index equals a categories index only when the dropdown
-        // starts empty. GetCatergory and GetCurrentCategory rely on that.
+        // starts empty. GetCategory and GetCurrentCategory rely on that.
         categoriesDropdown.AddOptions(GSparks.Instance.categories.ToList<string>());
 
         #endregion
@@ -288,18 +288,16 @@ public class Settings : MonoBehaviour {
 
             // The empty name makes NewRessource leave the min, max and start fields as the prefab
             // has them.
-            Resource resource = new Resource(string.Empty, 0f);
             GlobalResource global = new GlobalResource() {
-                resource = resource
+                resource = new Resource(string.Empty, 0f)
             };
             global.resource.isPublic = true;
             NewRessource(global);
         });
 
         addFlagButton.onClick.AddListener(() => {
-            Flag flag = new Flag(string.Empty, false);
             GlobalFlag global = new GlobalFlag() {
-                flag = flag
+                flag = new Flag(string.Empty, false)
             };
 
             NewFlag(global);
@@ -376,7 +374,7 @@ public class Settings : MonoBehaviour {
         new Alert(AlertType.Warning).SetMessage("Upload game?").AddButton("Upload", () => {
             // SaveStory's result is the uploaded payload. The category is resolved from the
             // dropdown index.
-            GSparks.Instance.uploadManager.UploadJSONFile(editorHandler.SaveStory(), editorHandler.GetStory().title, editorHandler.GetStory().description, GetCatergory(editorHandler.settings.categoriesDropdown.value));
+            GSparks.Instance.uploadManager.UploadJSONFile(editorHandler.SaveStory(), editorHandler.GetStory().title, editorHandler.GetStory().description, GetCategory(editorHandler.settings.categoriesDropdown.value));
         }).AddButton("Cancel", null).Show();       
     }
     #endregion
@@ -506,7 +504,7 @@ public class Settings : MonoBehaviour {
     /// <summary>
     /// The index must be in range for GSparks.Instance.categories.
     /// </summary>
-    public string GetCatergory(int index) {
+    public string GetCategory(int index) {
         return GSparks.Instance.categories[index];
     }
 

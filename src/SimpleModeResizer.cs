@@ -22,7 +22,7 @@ public class SimpleModeResizer : MonoBehaviour
     private RectTransform r;
 
     /// <summary>
-    /// Init must run before Resize or isStreched, since r is only assigned here.
+    /// Init must run before Resize or isStretched, since r is only assigned here.
     /// </summary>
     public void Init()
     {
@@ -32,7 +32,7 @@ public class SimpleModeResizer : MonoBehaviour
         EditorHandler.Instance.onBasicMode += (basicMode) => { Resize(basicMode); };
         // Only the values that apply to the anchor setup are saved, so the other fields keep their
         // inspector values.
-        if (isStreched())
+        if (isStretched())
         {
             offsetMin = r.offsetMin;
             offsetMax = r.offsetMax;
@@ -47,7 +47,7 @@ public class SimpleModeResizer : MonoBehaviour
     {
         if (mode)
         {
-            if(isStreched())
+            if(isStretched())
             {
                 r.offsetMin = new Vector2(left, bottom);
                 // Right and top are negated because offsetMax is measured inward from the
@@ -61,7 +61,7 @@ public class SimpleModeResizer : MonoBehaviour
         }
         else
         {
-            if(isStreched())
+            if(isStretched())
             {
                 r.offsetMin = offsetMin;
                 r.offsetMax = offsetMax;
@@ -73,7 +73,7 @@ public class SimpleModeResizer : MonoBehaviour
         }
     }
 
-    public bool isStreched()
+    public bool isStretched()
     {
         // Only full stretch, with anchors from (0,0) to (1,1), counts; partial stretch uses
         // sizeDelta.

@@ -50,8 +50,8 @@ public class DynamicTooltip
     public void Show()
     {
 
-        GameObject tooltipPrefab = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/Tooltip"));
-        DynamicTooltipWindow tooltipWindow = tooltipPrefab.GetComponent<DynamicTooltipWindow>();
+        GameObject tooltipObject = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/Tooltip"));
+        DynamicTooltipWindow tooltipWindow = tooltipObject.GetComponent<DynamicTooltipWindow>();
         // Parents the tooltip to the canvas on the GSparks UI object so it renders in screen
         // space.
         tooltipWindow.transform.SetParent(GSparks.Instance.gsUI.GetComponent<Canvas>().transform);

@@ -38,7 +38,7 @@ public class TooltipUtility : MonoBehaviour
         }
     }
 
-    public static bool isStreched(RectTransform r)
+    public static bool isStretched(RectTransform r)
     {
         return ((r.anchorMin == Vector2.zero) && r.anchorMax == Vector2.one);
     }
